@@ -1,0 +1,15 @@
+using MobileApps.Common.Models.Response;
+using Newtonsoft.Json;
+using static SharedMobileHelper;
+
+namespace MobileApps.Common.Models.ContainerApp
+{
+    /// <summary>
+    /// Tells the client which login type to use for the username.
+    /// </summary>
+    public class ValidateLoginApiResponse : AppResponseBase
+    {
+        [JsonProperty("LT")]
+        public CALoginType LoginType { get; set; }
+    }
+}

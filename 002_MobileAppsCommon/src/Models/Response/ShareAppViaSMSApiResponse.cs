@@ -1,0 +1,9 @@
+namespace MobileApps.Common.Models.Response
+{
+    /// <summary>
+    /// Adds nothing; the reply carries only success and errors.
+    /// </summary>
+    public class ShareAppViaSMSApiResponse : AppResponseBase
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+using static SharedMobileHelper;
+
+namespace MobileApps.Common.Models.Response
+{
+    /// <summary>
+    /// Adds nothing; the reply carries only success and errors.
+    /// </summary>
+    public class SignupMemberApiResponse : AppResponseBase
+    {  
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.IO;
+using Android.App;
+using PRILALIN.Mobile.Platform.Contracts;
+
+namespace PRILALIN.Mobile.Platform.Droid
+{
+    /// <summary>
+    /// Opens files bundled as Android assets by their asset path; resourceName is passed unchanged
+    /// to the asset manager.
+    /// </summary>
+    public class AndroidResourceProvider : IResourceProvider
+    {
+        public Stream GetResource(String resourceName)
+        {
+            Android.Content.Res.AssetFileDescriptor asset = Application.Context.Assets.OpenFd(resourceName);
+            Stream stream = asset?.CreateInputStream();
+            return stream;
+        }
+    }
+}
