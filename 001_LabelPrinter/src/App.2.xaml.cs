@@ -1,21 +1,11 @@
 using System;
 using System.Threading.Tasks;
-using LabelPrinter.Common;
-using LabelPrinter.Common.Interfaces.Services;
-using LabelPrinter.Interfaces.Services;
 using LabelPrinter.Models;
-using LabelPrinter.Services.Warehouse;
 using LabelPrinter.Settings;
 using LabelPrinter.UI.ViewModels;
 using LabelPrinter.UI.ViewModels.MainMenu;
-using MobileApps.Common.Interfaces.Services.Languages;
 using MobileApps.Common.UIBase;
-using MobileApps.Configuration.Exceptions;
 using MobileApps.Localization;
-using MobileApps.Services.Language;
-using PRILALIN.HSM.Mobile.Shared.Interfaces.Services;
-using PRILALIN.Mobile.Platform.Scanner.Models;
-using PRILALIN.Mobile.Platform.Scanner.Services;
 using Xamarin.Forms;
 
 namespace LabelPrinter

@@ -38,9 +38,10 @@ namespace MobileApps.Common
             {
                 foreach (AppApiTradingHour hour in hours)
                 {
-                    // Moves the current date to this hour's weekday in the same Sunday-based week,
-                    // e.g. Wednesday now and a Friday hour gives now plus two days.
-                    DateTime desiredDate = nowDate.AddDays(-(int)nowDate.DayOfWeek + (int)hour.DayOfWeek).Date;
+                    // Moves the current date to this hour's weekday, from yesterday to five days on,
+                    // e.g. Wednesday now and a Friday hour gives now plus two days, Sunday now and a
+                    // Saturday hour gives yesterday (so its hours past midnight still count today).
+                    DateTime desiredDate = nowDate.AddDays(((int)hour.DayOfWeek - (int)nowDate.DayOfWeek + 8) % 7 - 1).Date;
 
                     // Joins the date with the stored time text and parses it with the current
                     // culture; a null time gives just the date at midnight.

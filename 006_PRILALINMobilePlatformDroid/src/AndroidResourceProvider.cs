@@ -3,6 +3,8 @@ using System.IO;
 using Android.App;
 using PRILALIN.Mobile.Platform.Contracts;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PRILALIN.Mobile.Platform.Droid.AndroidResourceProvider))]
+
 namespace PRILALIN.Mobile.Platform.Droid
 {
     /// <summary>

@@ -5,6 +5,8 @@ using PRILALIN.Mobile.Platform.Contracts;
 using System;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PRILALIN.Mobile.Platform.Droid.AndroidSoundProvider))]
+
 namespace PRILALIN.Mobile.Platform.Droid
 {
     public class AndroidSoundProvider : ISoundProvider

@@ -3,6 +3,8 @@ using PRILALIN.Mobile.Platform.Contracts;
 using System;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PRILALIN.Mobile.Platform.Droid.CameraPermissionsTester))]
+
 namespace PRILALIN.Mobile.Platform.Droid
 {
     /// <summary>

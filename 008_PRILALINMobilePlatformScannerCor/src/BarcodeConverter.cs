@@ -20,7 +20,7 @@ namespace PRILALIN.Mobile.Platform.Scanner.CortexDecoder
                     }
                 case Plugin.CortexDecoderUnifiedXF.Abstractions.CDUnified_SymbologyType.CD_Interleaved2of5:
                     {
-                        return BarcodeType.Interleaved_2_of_5;
+                        return BarcodeType.INTERLEAVED_2_OF_5;
                     }
                 case Plugin.CortexDecoderUnifiedXF.Abstractions.CDUnified_SymbologyType.CD_EAN8:
                     {
@@ -28,15 +28,15 @@ namespace PRILALIN.Mobile.Platform.Scanner.CortexDecoder
                     }
                 case Plugin.CortexDecoderUnifiedXF.Abstractions.CDUnified_SymbologyType.CD_Code128:
                     {
-                        return BarcodeType.Code128;
+                        return BarcodeType.CODE_128;
                     }
                 case Plugin.CortexDecoderUnifiedXF.Abstractions.CDUnified_SymbologyType.CD_Code39:
                     {
-                        return BarcodeType.Code39;
+                        return BarcodeType.CODE_39;
                     }
                 case Plugin.CortexDecoderUnifiedXF.Abstractions.CDUnified_SymbologyType.CD_QR:
                     {
-                        return BarcodeType.QR;
+                        return BarcodeType.QR_CODE;
                     }
                 case Plugin.CortexDecoderUnifiedXF.Abstractions.CDUnified_SymbologyType.CD_UPCA:
                     {
@@ -49,13 +49,13 @@ namespace PRILALIN.Mobile.Platform.Scanner.CortexDecoder
                     }
                 case Plugin.CortexDecoderUnifiedXF.Abstractions.CDUnified_SymbologyType.CD_DataMatrix:
                     {
-                        return BarcodeType.DataMatrix;
+                        return BarcodeType.DATA_MATRIX;
                     }
                 // Any other symbology, including every one not listed above, is reported as QR.
                 // Callers cannot tell such a result apart from a real QR read by its type alone.
                 default:
                     {
-                        return BarcodeType.QR;
+                        return BarcodeType.QR_CODE;
                     }
             }
         }
@@ -76,7 +76,7 @@ namespace PRILALIN.Mobile.Platform.Scanner.CortexDecoder
 
             // Each check tests a single flag bit of the combined BarcodeType value, so several
             // kinds can be enabled in one call.
-            if ((types & BarcodeType.QR) > 0)
+            if ((types & BarcodeType.QR_CODE) > 0)
             {
                 decoder.SetQRProperties(new Plugin.CortexDecoderUnifiedXF.Abstractions.QRProperties()
                 {
@@ -126,7 +126,7 @@ namespace PRILALIN.Mobile.Platform.Scanner.CortexDecoder
                 });
             }
 
-            if ((types & BarcodeType.Code128) > 0)
+            if ((types & BarcodeType.CODE_128) > 0)
             {
                 decoder.SetCode128Properties(new Plugin.CortexDecoderUnifiedXF.Abstractions.Code128Properties()
                 {
@@ -141,7 +141,7 @@ namespace PRILALIN.Mobile.Platform.Scanner.CortexDecoder
                 });
             }
 
-            if ((types & BarcodeType.Code39) > 0)
+            if ((types & BarcodeType.CODE_39) > 0)
             {
                 decoder.SetCode39Properties(new Plugin.CortexDecoderUnifiedXF.Abstractions.Code39Properties()
                 {
@@ -156,7 +156,7 @@ namespace PRILALIN.Mobile.Platform.Scanner.CortexDecoder
                 });
             }
 
-            if ((types & BarcodeType.DataMatrix) > 0)
+            if ((types & BarcodeType.DATA_MATRIX) > 0)
             {
                 // Polarity BOTH lets Data Matrix be read as dark-on-light and as light-on-dark.
                 decoder.SetDataMatrixProperties(new Plugin.CortexDecoderUnifiedXF.Abstractions.DataMatrixProperties()
@@ -175,7 +175,7 @@ namespace PRILALIN.Mobile.Platform.Scanner.CortexDecoder
                 });
             }
 
-            if ((types & BarcodeType.Interleaved_2_of_5) > 0)
+            if ((types & BarcodeType.INTERLEAVED_2_OF_5) > 0)
             {
                 // With checksum set to NONE, Interleaved 2 of 5 reads are accepted without a check
                 // digit being required or verified.

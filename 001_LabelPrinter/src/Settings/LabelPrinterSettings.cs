@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using LabelPrinter.Models;
 using Newtonsoft.Json;
+using PRILALIN.Mobile.Platform.Scanner.Common;
 using Xamarin.Essentials;
 
 namespace LabelPrinter.Settings
@@ -17,6 +18,16 @@ namespace LabelPrinter.Settings
             get => JsonConvert.DeserializeObject<List<ScannedArticleModel>>(Preferences.Get(nameof(LabelStack), "[]"));
 
             set => Preferences.Set(nameof(LabelStack), value != null ? JsonConvert.SerializeObject(value) : "[]");
+        }
+
+        /// <summary>
+        /// The barcode types chosen on this device, stored in Preferences like the label stack.
+        /// </summary>
+        public BarcodeType BarcodesTypes
+        {
+            get => (BarcodeType)Preferences.Get(nameof(BarcodesTypes), 0);
+
+            set => Preferences.Set(nameof(BarcodesTypes), (int)value);
         }
     }
 }

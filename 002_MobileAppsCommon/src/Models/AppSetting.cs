@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using static SharedMobileHelper;
+using static MobileApps.Common.SharedMobileHelper;
 
 namespace MobileApps.Common.Models
 {

@@ -89,6 +89,8 @@ namespace MobileApps.Common.UIBase
 
         public bool IsInWorkflow => Application.Current.MainPage is WorkFlowNavigation;
 
+        protected Application Current => Application.Current;
+
         bool _initialized;
 
         /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
 using MobileApps.Common.UIBase;
-using RV.RSB.Mobile.Shared.Dto;
+using PRILALIN.RSB.Mobile.Shared.Dto;
 using Xamarin.Forms;
 
 namespace MobileApps.Common.WebAPI

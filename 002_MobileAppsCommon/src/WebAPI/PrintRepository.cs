@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
 using MobileApps.Common.UIBase;
-using RV.RSB.Mobile.Shared.Dto;
-using RV.RSB.Mobile.Shared.Request;
+using PRILALIN.RSB.Mobile.Shared.Dto;
+using PRILALIN.RSB.Mobile.Shared.Request;
 using Xamarin.Forms;
 
 namespace MobileApps.Common.WebAPI

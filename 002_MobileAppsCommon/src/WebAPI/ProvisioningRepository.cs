@@ -138,7 +138,7 @@ namespace MobileApps.Common.WebAPI
 					ConnectivitySettings.SystemName = systemName;
 					ConnectivitySettings.MobileDeviceManagementEndpoint = _httpClient.BaseAddress.ToString();
 
-					string hsmGuid = data.HsmGuid; //zzgl. bis jetzt ungenutzt!
+					string hsmGuid = data.HsmGuid.ToString(); //zzgl. bis jetzt ungenutzt!
 					string env = data.HsmEnvironment; //zzgl. bis jetzt ungenutzt!
 					_configuration = data.Configuration;
 

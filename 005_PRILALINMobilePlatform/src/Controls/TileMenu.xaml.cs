@@ -59,7 +59,7 @@ namespace PRILALIN.Mobile.Platform.Controls
                 // item 4 lands at column 0, row 2.
                 if (i % 2 == 0)
                     tileMenu.TileGrid.RowDefinitions.Add(new RowDefinition {Height = new GridLength(1, GridUnitType.Star)});
-                tileMenu.TileGrid.Children.Add(tile, xPosition: i % 2, yPosition: i / 2);
+                tileMenu.TileGrid.Children.Add(tile, i % 2, i / 2);
             }
         }
 
@@ -106,7 +106,7 @@ namespace PRILALIN.Mobile.Platform.Controls
                 TextColor = menuItem.TextColor,
                 VerticalOptions = LayoutOptions.Start,
                 HorizontalOptions = LayoutOptions.Center,
-                HorizontalTextAlignment = TextAlignment.Center
+                HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center
             });
 
             button.Content = contentGrid;

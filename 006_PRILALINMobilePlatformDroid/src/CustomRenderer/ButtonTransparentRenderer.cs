@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PRILALIN.Mobile.Platform.ButtonTransparent), typeof(PRILALIN.Mobile.Platform.Droid.CustomRenderer.ButtonTransparentRenderer))]
+
 namespace PRILALIN.Mobile.Platform.Droid.CustomRenderer
 {
     using Android.Content;

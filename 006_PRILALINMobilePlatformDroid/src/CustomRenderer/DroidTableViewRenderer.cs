@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PRILALIN.Mobile.Platform.Controls.NoSeparatorTableView), typeof(PRILALIN.Mobile.Platform.Droid.CustomRenderer.DroidTableViewRenderer))]
+
 namespace PRILALIN.Mobile.Platform.Droid.CustomRenderer
 {
     using Android.Content;

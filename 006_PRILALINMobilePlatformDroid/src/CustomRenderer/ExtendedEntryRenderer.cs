@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PRILALIN.Mobile.Platform.Controls.ExtendedEntry), typeof(PRILALIN.Mobile.Platform.Droid.CustomRenderer.ExtendedEntryRenderer))]
+
 namespace PRILALIN.Mobile.Platform.Droid.CustomRenderer
 {
     using System;

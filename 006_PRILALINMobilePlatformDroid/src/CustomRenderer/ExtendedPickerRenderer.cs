@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PRILALIN.Mobile.Platform.Controls.ExtendedPicker), typeof(PRILALIN.Mobile.Platform.Droid.CustomRenderer.ExtendedPickerRenderer))]
+
 namespace PRILALIN.Mobile.Platform.Droid.CustomRenderer
 {
     using System;

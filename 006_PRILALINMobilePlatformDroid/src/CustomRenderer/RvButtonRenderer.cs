@@ -1,3 +1,6 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PRILALIN.Mobile.Platform.ButtonPrimary), typeof(PRILALIN.Mobile.Platform.Droid.CustomRenderer.RvButtonRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PRILALIN.Mobile.Platform.ButtonSecondary), typeof(PRILALIN.Mobile.Platform.Droid.CustomRenderer.RvButtonRenderer))]
+
 namespace PRILALIN.Mobile.Platform.Droid.CustomRenderer
 {
     using Android.Content;

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Dependency(typeof(PRILALIN.Mobile.Platform.Droid.Dependencies.AppVersionAndroid))]
+
 namespace PRILALIN.Mobile.Platform.Droid.Dependencies
 {
     using Android.App;

@@ -52,7 +52,7 @@ namespace LabelPrinter.UI.ViewModels
 					await BlockLongRunningProcess(async () =>
 					{
 						await Task.Delay(5000);
-					}, "Hallo Welt", cancellable: true);
+					}, "Hallo Welt");
 				}, this);
 			}
 		}

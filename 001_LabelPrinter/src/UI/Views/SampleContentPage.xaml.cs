@@ -3,7 +3,6 @@ using MobileApps.Common.UIBase;
 using MobileApps.Localization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using MobileApps.Configuration.Resources.Translation;
 
 namespace LabelPrinter.UI.Views
 {

@@ -1,7 +1,7 @@
 using System;
 
 using Newtonsoft.Json;
-using static SharedMobileHelper;
+using static MobileApps.Common.SharedMobileHelper;
 
 namespace MobileApps.Common.Models.ContainerApp
 {

@@ -1,6 +1,6 @@
 using MobileApps.Common.Models.Response;
 using Newtonsoft.Json;
-using static SharedMobileHelper;
+using static MobileApps.Common.SharedMobileHelper;
 
 namespace MobileApps.Common.Models.ContainerApp
 {

@@ -1,6 +1,6 @@
 using System;
 using Newtonsoft.Json;
-using static SharedMobileHelper;
+using static MobileApps.Common.SharedMobileHelper;
 using MobileApps.Common.Models.Response;
 
 namespace MobileApps.Common.Models.Loyalty

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System;
 
-using static SharedMobileHelper;
+using static MobileApps.Common.SharedMobileHelper;
 
 namespace MobileApps.Common.Models.Request
 {

@@ -2,7 +2,6 @@ using System;
 
 using Newtonsoft.Json;
 
-using static SharedMobileHelper;
 
 namespace MobileApps.Common.Models.Response
 {

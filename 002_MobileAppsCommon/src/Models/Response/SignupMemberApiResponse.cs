@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 
-using static SharedMobileHelper;
 
 namespace MobileApps.Common.Models.Response
 {

@@ -281,7 +281,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
 
         public string PrimaryButtonText =>
             Localize(_mobileSettings.LabelPrinterSettings.PrimaryButtonBarcodeCapture ==
-                     DtoPrimaryButtonBarcodeCapture.PrintNow
+                     DtoPrimaryButtonBarcodeCapture.PrintLabel
                 ? "BarcodeEnter.BtnInstantPrinting"
                 : "BarcodeEnter.BtnAddToLabelStack");
 
@@ -292,13 +292,13 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
         /// </summary>
         public ICommand PrimaryButtonCommand => _mobileSettings.LabelPrinterSettings
                                                    .PrimaryButtonBarcodeCapture !=
-                                               DtoPrimaryButtonBarcodeCapture.PrintNow
+                                               DtoPrimaryButtonBarcodeCapture.PrintLabel
             ? CmdAddToLabelStack
             : CmdPrintCurrentLabel;
 
         public string SecondaryButtonText =>
             Localize(_mobileSettings.LabelPrinterSettings.PrimaryButtonBarcodeCapture ==
-                     DtoPrimaryButtonBarcodeCapture.AddToLabelStack
+                     DtoPrimaryButtonBarcodeCapture.AddLabelToLabelStack
                 ? "BarcodeEnter.BtnInstantPrinting"
                 : "BarcodeEnter.BtnAddToLabelStack");
 
@@ -307,7 +307,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
         /// secondary shows it only for AddToLabelStack.
         /// </summary>
         public ICommand SecondaryButtonCommand => _mobileSettings.LabelPrinterSettings.PrimaryButtonBarcodeCapture !=
-                                                  DtoPrimaryButtonBarcodeCapture.AddToLabelStack
+                                                  DtoPrimaryButtonBarcodeCapture.AddLabelToLabelStack
             ? CmdAddToLabelStack
             : CmdPrintCurrentLabel;
 
@@ -366,7 +366,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
             // matching entry instead of a new entry.
             var existingLabel = App.LabelPrintingModel.LabelStackItems.FirstOrDefault(l => l.Barcode.Equals(Barcode));
             if (existingLabel == null || _mobileSettings.LabelPrinterSettings.LabelStackBehavior ==
-                DtoLabelStackBehavior.AlwaysNewItem)
+                DtoLabelStackBehavior.SplitSameBarcode)
             {
                 App.LabelPrintingModel.Add(Barcode, Amount);
             }

@@ -42,7 +42,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
             _mobileSettings = mobileSettings;
             // ManualScan is fixed from the settings here, so the scanner is inserted paused when
             // scanning is manual (see OnAppearing) and the row heights follow this mode.
-            ManualScan = _mobileSettings.LabelPrinterSettings.LabelScanMode == DtoLabelScanMode.ManualScanning;
+            ManualScan = _mobileSettings.LabelPrinterSettings.LabelScanMode == DtoLabelScanMode.Manual;
         }
 
         /// <summary>
@@ -262,7 +262,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
         {
             try
             {
-                if (_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture == DtoViewBarcodeCapture.None)
+                if (_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture == DtoViewBarcodeCapture.EnterLabelAndPrint)
                 {
                     await Navigation.PushAsync(new Views.LabelReprinting.BarcodeEnterPage(_mobileSettings));
                     return;
@@ -298,18 +298,18 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
                 {                    
                     switch (_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture)
                     {
-                        case DtoViewBarcodeCapture.ItemForm:
+                        case DtoViewBarcodeCapture.ScanLabelAndConfirm:
                             await Navigation.PushAsync(new Views.LabelReprinting.BarcodeEnterPage(_mobileSettings));
                             IsBusy = false;
                             break;
-                        case DtoViewBarcodeCapture.Print:
+                        case DtoViewBarcodeCapture.ScanLabelAndPrint:
                             await PrintCurrentLabel(scanResult.BarcodeData);
                             IsBusy = false;
                             break;
-                        case DtoViewBarcodeCapture.None:
+                        case DtoViewBarcodeCapture.EnterLabelAndPrint:
                         // Only ItemForm and Print are handled in this view; other values end in an
                         // error alert.
-                        case DtoViewBarcodeCapture.PrintForReal:
+                        case DtoViewBarcodeCapture.Unknown:
                             await DisplayCustomAlert(Localize("Common.Error"), Localize("Exception_Unspecified") + " " + $"value '{_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture} is not allowed in this view'", Localize("Common.OK"));
                             IsBusy = false;
                             break;
@@ -321,7 +321,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
         private async Task<bool> RunBarcodeSaving(BarcodeScanResult scanResult)
         {            
             // Aztec codes skip pattern filtering and are accepted as they are.
-            if (scanResult.BarcodeType != BarcodeType.Aztec)
+            if (scanResult.BarcodeType != BarcodeType.AZTEC)
             {
                 string plu;
                 try
@@ -378,7 +378,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
             var svc = new CortexScannerView
             {
                 //Initialize the scanner with barcode types of the selected domain
-                BarcodeTypes = btype > 0 ? (BarcodeType)btype : BarcodeType.Code,
+                BarcodeTypes = btype > 0 ? (BarcodeType)btype : BarcodeType.CODE_128,
                 BackgroundColor = Color.Black,
                 BarcodeScannedCommand = ScannedCommand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,

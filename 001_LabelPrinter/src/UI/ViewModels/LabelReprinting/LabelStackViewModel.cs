@@ -1,4 +1,3 @@
-using MobileApps.Common.DataAccess;
 using MobileApps.Common.Settings;
 using MobileApps.Common.UIBase;
 using MobileApps.Common.WebAPI;
@@ -7,7 +6,7 @@ using MobileApps.Localization;
 using PRILALIN.HSM.Mobile.Shared.Models;
 using PRILALIN.Mobile.Platform.Command;
 using PRILALIN.Mobile.Platform.Extensions;
-using RV.RSB.Mobile.Shared.Dto;
+using PRILALIN.RSB.Mobile.Shared.Dto;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

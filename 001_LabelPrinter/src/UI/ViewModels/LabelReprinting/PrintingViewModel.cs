@@ -109,7 +109,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
         {
             get
             {
-                return Localize(_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture == DtoViewBarcodeCapture.Scan ? "Printing.EnterBarcode" : "Printing.ScanBarcode");
+                return Localize(_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture == DtoViewBarcodeCapture.EnterLabelAndPrint ? "Printing.EnterBarcode" : "Printing.ScanBarcode");
             }
         }
 
@@ -168,7 +168,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
             {
                 var newNav = new NavigationPage(new MainMenuPage());
 
-                if (_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture == DtoViewBarcodeCapture.Scan)
+                if (_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture == DtoViewBarcodeCapture.EnterLabelAndPrint)
                 {
                     await newNav.Navigation.PushAsync(new BarcodeEnterPage(_mobileSettings), false);
                 }
@@ -213,7 +213,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
                         App.LabelPrintingModel.Clear();
                     }
 
-                    if (_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture == DtoViewBarcodeCapture.Both)
+                    if (_mobileSettings.LabelPrinterSettings.ViewAfterPrinting == DtoViewAfterPrinting.BarcodeCapture)
                     {
                         /* If the previous page on the stack was LabelStackPage, don't send the user to the BarcodeScanPage */
                         if (!Navigation.NavigationStack.Any(v => v is LabelStackPage))

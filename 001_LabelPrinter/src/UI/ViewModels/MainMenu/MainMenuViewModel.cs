@@ -289,7 +289,7 @@ namespace LabelPrinter.UI.ViewModels.MainMenu
 
                 // Manual capture opens the text-entry page; any other setting opens the scanner
                 // page. Throws into the catch below if _mobileSettings has not loaded yet.
-                if (_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture == DtoViewBarcodeCapture.ManualCapture)
+                if (_mobileSettings.LabelPrinterSettings.ViewBarcodeCapture == DtoViewBarcodeCapture.EnterLabelAndPrint)
                 {
                     await Navigation.PushAsync(new BarcodeEnterPage(_mobileSettings));
                 }

@@ -1,4 +1,3 @@
-using MobileApps.Common.UI.Views.Operational;
 using MobileApps.Common.UIBase;
 using System;
 using System.Threading.Tasks;

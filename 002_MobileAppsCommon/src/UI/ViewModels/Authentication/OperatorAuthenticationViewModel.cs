@@ -1,4 +1,3 @@
-using MobileApps.Common.Defaults;
 using MobileApps.Common.UI.Views.Authentication;
 using MobileApps.Common.UIBase;
 using MobileApps.Common.WebAPI;

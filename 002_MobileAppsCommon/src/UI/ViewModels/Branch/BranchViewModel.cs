@@ -1,13 +1,9 @@
-using MobileApps.Common.Defaults;
-using MobileApps.Common.UI.Extensions;
-using MobileApps.Common.UI.Resources;
-using MobileApps.Common.UI.Views.Common;
 using MobileApps.Common.UIBase;
 using MobileApps.Common.WebAPI;
 using MobileApps.Common.WebAPI.Exceptions;
 using PRILALIN.Mobile.Platform.Command;
 using PRILALIN.Mobile.Platform.Extensions;
-using RV.RSB.Mobile.Shared.Dto;
+using PRILALIN.RSB.Mobile.Shared.Dto;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

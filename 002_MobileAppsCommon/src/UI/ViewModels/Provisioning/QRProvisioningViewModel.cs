@@ -280,7 +280,7 @@ namespace MobileApps.Common.UI.ViewModels.Provisioning
         {
             var scanner = new CortexScannerView
             {
-                BarcodeTypes = BarcodeType.QRCode,
+                BarcodeTypes = BarcodeType.QR_CODE,
                 BackgroundColor = Color.Black,
                 BarcodeScannedCommand = ScannedCommand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,

@@ -217,7 +217,7 @@ namespace MobileApps.Common.UI.ViewModels.Workplace
         {
             var scanner = new CortexScannerView
             {
-                BarcodeTypes = BarcodeType.QRCode,
+                BarcodeTypes = BarcodeType.QR_CODE,
                 BackgroundColor = Color.Black,
                 BarcodeScannedCommand = ScannedCommand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 namespace MobileApps.Common.UI.Views.Provisioning
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("UI\\Views\\Provisioning\\QRProvisioningPage.xaml")]
     public partial class QRProvisioningPage : BaseContentPage
     {
         public QRProvisioningPage() : base(typeof(QRProvisioningViewModel))

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace PRILALIN.Mobile.Platform
+{
+    /// <summary>
+    /// Secondary action button; the look comes from the app's styles and the platform renderer.
+    /// </summary>
+    public class ButtonSecondary : Button
+    {
+    }
+}
