@@ -28,7 +28,7 @@ namespace LabelPrinter.Host
         static readonly List<object> dialogs = new List<object>();
         static readonly List<Exception> errors = new List<Exception>();
         static Thread mainThread;
-        static bool executing;
+        static bool executing, popupOpen;
         static int asyncOps;
         static long seq, lastWork;
         static Page shownRoot, shownLeaf;
@@ -77,7 +77,7 @@ namespace LabelPrinter.Host
             return task.GetAwaiter().GetResult();
         }
 
-        // Idle: no queued work, no timer due within 50 ms, no async-void work running (unless a dialog waits or the
+        // Idle: no queued work, no timer due within 50 ms, no async-void work running (unless a dialog or popup waits or the
         // main thread was quiet for 3 s). Then shows the top page (platform-enabled, Appearing) and waits again.
         public static bool WaitIdle(int timeoutMs = 10000)
         {
@@ -204,7 +204,7 @@ namespace LabelPrinter.Host
         {
             var now = clock.ElapsedMilliseconds;
             return queue.Count == 0 && !executing && (timers.Count == 0 || timers[0].Due > now + 50)
-                && (asyncOps == 0 || dialogs.Count > 0 || now - lastWork > 3000);
+                && (asyncOps == 0 || dialogs.Count > 0 || popupOpen || now - lastWork > 3000);
         }
 
         static void Post(Action action)
@@ -258,7 +258,8 @@ namespace LabelPrinter.Host
                     if (OnError != null) OnError(e);
                     else lock (gate) errors.Add(e);
                 }
-                lock (gate) { executing = false; lastWork = clock.ElapsedMilliseconds; Monitor.PulseAll(gate); }
+                var popups = PopupStack?.Invoke()?.Count > 0;
+                lock (gate) { executing = false; popupOpen = popups; lastWork = clock.ElapsedMilliseconds; Monitor.PulseAll(gate); }
             }
         }
 

@@ -58,6 +58,10 @@ namespace PRILALIN.Mobile.Platform.Controls
             // Cancel is shown only when a non-blank label is given.
             HasSecondaryButton = !string.IsNullOrWhiteSpace(cancel);
             Message = message;
+            // Accept, Cancel and HasSecondaryButton are set after InitializeComponent, so their bindings are told.
+            OnPropertyChanged(nameof(Accept));
+            OnPropertyChanged(nameof(Cancel));
+            OnPropertyChanged(nameof(HasSecondaryButton));
             if (additionalButtons != null && additionalButtons.Length != 0)
             {
                 // With extra choices the buttons stack vertically so long labels get full width.

@@ -1,0 +1,10 @@
+#!/usr/bin/env bash
+# Starts the back-end stand-in (stubs/HsmServer, 127.0.0.1:53150) and the app in its host (stubs/Host, text screen).
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build stubs/HsmServer -v q -nologo >/dev/null
+dotnet build stubs/Host -v q -nologo >/dev/null
+dotnet stubs/HsmServer/bin/Debug/net10.0/HsmServer.dll > "${HSM_CONSOLE:-hsmserver.log}" 2>&1 &
+server=$!
+trap 'kill $server 2>/dev/null' EXIT
+dotnet stubs/Host/bin/Debug/net10.0/LabelPrinter.Host.dll
