@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using HsmServer;
+using LabelPrinter.Host;
+using PRILALIN.Mobile.Platform.Controls;
+using PRILALIN.Mobile.Platform.Scanner.Common;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xunit;
+
+namespace LabelPrinter.Tests
+{
+    /// <summary>The app and the back-end stand-in share static state, so their tests run one after another.</summary>
+    [CollectionDefinition("App", DisableParallelization = true)]
+    public class AppCollection { }
+
+    /// <summary>
+    /// The app in the host, as Program starts it, against a fresh back-end stand-in on port 53150 of a loopback address
+    /// (the app puts port 53150 after a typed or scanned address; LABELPRINTER_TEST_ADDRESS, else 127.0.0.2) and a
+    /// fresh data folder.
+    /// </summary>
+    public sealed class AppSession : IDisposable
+    {
+        public static readonly string Address = Environment.GetEnvironmentVariable("LABELPRINTER_TEST_ADDRESS") ?? "127.0.0.2";
+
+        public ServerHost Server { get; }
+        public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "labelprinter-test-" + Guid.NewGuid().ToString("N"));
+        public App App { get; private set; }
+
+        public AppSession()
+        {
+            HostPlatform.Init();
+            HostPlatform.PopupStack = () => PopupNavigation.Instance.PopupStack;
+            DependencyService.Register<PRILALIN.Mobile.Platform.Contracts.ICameraPermissionsTester, CameraPermissionsTester>();
+            DependencyService.Register<PRILALIN.Mobile.Scan2Go.Contracts.IToolbarItemBadgeService, ToolbarItemBadgeService>();
+            Environment.SetEnvironmentVariable("LABELPRINTER_DATA", DataFolder);
+            Server = ServerHost.Start("http://" + Address + ":53150", printLogFile: Path.Combine(DataFolder, "print-jobs.log"));
+        }
+
+        /// <summary>Starts the app (again, as after a restart) and waits for the first page of the start-up flow.</summary>
+        public void Start()
+        {
+            HostPlatform.Run(async () =>
+            {
+                foreach (var popup in PopupNavigation.Instance.PopupStack)
+                    await PopupNavigation.Instance.RemovePageAsync(popup);
+            });
+            HostPlatform.Run(() =>
+            {
+                global::LabelPrinter.App.ScannedArticleModel = new Models.ScannedArticleModel();
+                global::LabelPrinter.App.LabelPrintingModel = new Models.LabelPrintingModel();
+                App = new App();
+                App.SendStart();
+            });
+        }
+
+        /// <summary>Waits until the visible page (under any popup) is a T.</summary>
+        public T WaitFor<T>(int timeoutMs = 20000) where T : Page
+        {
+            T page = null;
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                HostPlatform.WaitIdle(200);
+                HostPlatform.Run(() => page = Leaf(UnderPopups()) as T);
+                return page != null;
+            }, timeoutMs), $"expected {typeof(T).Name}, saw {HostPlatform.CurrentPage?.GetType().Name}");
+            return page;
+        }
+
+        /// <summary>Waits for a dialog whose message contains the text, presses the button labelled answer and returns the message.</summary>
+        public string Answer(string messagePart, string answer)
+        {
+            PromptDialog dialog = null;
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                HostPlatform.WaitIdle(200);
+                dialog = PopupNavigation.Instance.PopupStack.OfType<PromptDialog>().LastOrDefault(d => d.Message?.Contains(messagePart) == true);
+                return dialog != null;
+            }, 20000), $"no dialog with '{messagePart}'; popups: {string.Join(" | ", PopupNavigation.Instance.PopupStack.OfType<PromptDialog>().Select(d => d.Message))}");
+            HostPlatform.Run(() => Descendants<Button>(dialog).First(b => b.IsVisible && b.Text == answer).SendClicked());
+            return dialog.Message;
+        }
+
+        /// <summary>The scanner pages show the decoder's licence refusal (twice) on this unlicensed device: answers both.</summary>
+        public void AcceptLicenceAlerts()
+        {
+            Answer("License is not valid!", "OK");
+            Answer("Scanner license invalid", "OK");
+        }
+
+        /// <summary>Hands the decoded text to the scanner view as a licensed decoder would.</summary>
+        public void Scan(BaseScannerView scanner, string data, BarcodeType type = BarcodeType.QR_CODE)
+        {
+            HostPlatform.Run(() => scanner.BarcodeScannedCommand.Execute(new BarcodeScanResult { BarcodeData = data, BarcodeType = type }));
+            HostPlatform.WaitIdle();
+        }
+
+        public static IEnumerable<T> Descendants<T>(Element element) where T : Element =>
+            ((IElementController)element).LogicalChildren.SelectMany(child => (child is T t ? new[] { t } : new T[0]).Concat(Descendants<T>(child)));
+
+        static Page UnderPopups()
+        {
+            var modals = Application.Current.NavigationProxy.ModalStack;
+            return modals.Count > 0 ? modals[modals.Count - 1] : Application.Current.MainPage;
+        }
+
+        static Page Leaf(Page page) => page is NavigationPage navigation ? Leaf(navigation.CurrentPage) : page;
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            try { Directory.Delete(DataFolder, true); } catch (IOException) { }
+        }
+    }
+}
