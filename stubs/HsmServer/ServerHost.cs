@@ -36,7 +36,7 @@ namespace HsmServer
         public string PrintLogFile { get; }
 
         public static ServerHost Start(string url = DefaultUrl, string dataFile = null, string printLogFile = null)
-            => new ServerHost(url, dataFile ?? Path.Combine(AppContext.BaseDirectory, "data.json"),
+            => new ServerHost(url, dataFile ?? Path.Combine(AppContext.BaseDirectory, "hsm-data.json"),
                 printLogFile ?? Path.Combine(AppContext.BaseDirectory, "print-jobs.log"));
 
         private ServerHost(string url, string dataFile, string printLogFile)

@@ -5,6 +5,11 @@ using System.Linq;
 using System.Threading;
 using HsmServer;
 using LabelPrinter.Host;
+using LabelPrinter.UI.Views.MainMenu;
+using MobileApps.Common.Settings;
+using MobileApps.Common.UI.ViewModels.Authentication;
+using MobileApps.Common.UI.Views.Authentication;
+using MobileApps.Common.UI.Views.Workplace;
 using PRILALIN.Mobile.Platform.Controls;
 using PRILALIN.Mobile.Platform.Scanner.Common;
 using Rg.Plugins.Popup.Services;
@@ -57,6 +62,34 @@ namespace LabelPrinter.Tests
             });
         }
 
+        /// <summary>
+        /// A device provisioned before, with branch 20 and the workplace stored: starts, signs operator 1001 in and
+        /// waits for the main menu (the workplace step is skipped when no workplace is given).
+        /// </summary>
+        public MainMenuPage StartAtMainMenu(string workplace = "PRN-01")
+        {
+            ConnectivitySettings.MobileDeviceManagementEndpoint = $"http://{Address}:53150/";
+            ConnectivitySettings.SystemTID = "SYS1";
+            ConnectivitySettings.SystemName = "Test system Nord";
+            var shared = new SharedApplicationSettings { BranchNumber = 20, BranchName = "Filiale Bremen", Workplace = workplace };
+            Start();
+            var signIn = (OperatorAuthenticationViewModel)WaitFor<OperatorAuthenticationPage>().BindingContext;
+            HostPlatform.Run(() =>
+            {
+                signIn.OperatorNumber = "1001";
+                signIn.OperatorPassword = "1234";
+                signIn.SendCommand.Execute(null);
+            });
+            Tap(WaitFor<OperatorAuthenticationResultPage>(), "ApplyOperator");
+            if (workplace == null)
+            {
+                var workplacePage = WaitFor<WorkplacePage>();
+                AcceptLicenceAlerts();
+                HostPlatform.Run(() => workplacePage.ToolbarItems.Single().Command.Execute(null));
+            }
+            return WaitFor<MainMenuPage>();
+        }
+
         /// <summary>Waits until the visible page (under any popup) is a T.</summary>
         public T WaitFor<T>(int timeoutMs = 20000) where T : Page
         {
@@ -66,7 +99,7 @@ namespace LabelPrinter.Tests
                 HostPlatform.WaitIdle(200);
                 HostPlatform.Run(() => page = Leaf(UnderPopups()) as T);
                 return page != null;
-            }, timeoutMs), $"expected {typeof(T).Name}, saw {HostPlatform.CurrentPage?.GetType().Name}");
+            }, timeoutMs), $"expected {typeof(T).Name}, saw {HostPlatform.CurrentPage?.GetType().Name} {(HostPlatform.CurrentPage as PromptDialog)?.Message}");
             return page;
         }
 
@@ -89,6 +122,13 @@ namespace LabelPrinter.Tests
         {
             Answer("License is not valid!", "OK");
             Answer("Scanner license invalid", "OK");
+        }
+
+        /// <summary>Taps the visible button labelled with the text of the key, as the user does.</summary>
+        public void Tap(Page page, string textKey)
+        {
+            HostPlatform.Run(() => Descendants<Button>(page).First(b => b.IsVisible && b.Text == App.Localize(textKey)).SendClicked());
+            HostPlatform.WaitIdle();
         }
 
         /// <summary>Hands the decoded text to the scanner view as a licensed decoder would.</summary>

@@ -48,5 +48,13 @@ namespace LabelPrinter.Tests
             Assert.Empty(session.Server.Devices);
             Assert.IsType<ManualProvisioningPage>(HostPlatform.CurrentPage);
         }
+    
+        [Fact]
+        public void StoredProvisioningLeadsThroughSignInToTheMainMenu()
+        {
+            using var session = new AppSession();
+            session.StartAtMainMenu();
+            Assert.Single(session.Server.Devices);
+        }
     }
 }
