@@ -154,5 +154,13 @@ namespace LabelPrinter.Tests
             Server.Dispose();
             try { Directory.Delete(DataFolder, true); } catch (IOException) { }
         }
+
+        /// <summary>The app object without its start (no start-up flow, no server call), for view-model rules; fresh label models.</summary>
+        public void CreateAppWithoutStart() => HostPlatform.Run(() =>
+        {
+            global::LabelPrinter.App.ScannedArticleModel = new Models.ScannedArticleModel();
+            global::LabelPrinter.App.LabelPrintingModel = new Models.LabelPrintingModel();
+            App = new App();
+        });
     }
 }

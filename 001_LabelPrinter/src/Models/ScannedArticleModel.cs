@@ -9,7 +9,7 @@ namespace LabelPrinter.Models
     public class ScannedArticleModel : INotifyPropertyChanged
     {
         private string _barcode;
-        private int _amount;
+        private int _amount = 1;
 
         public string Barcode
         {

@@ -67,7 +67,8 @@ namespace PRILALIN.Mobile.Platform.Controls
         {
             var button = new CustomButton
             {
-                BackgroundColor = menuItem.BackgroundColor,
+                BackgroundColor = menuItem.Enabled ? menuItem.BackgroundColor : Color.FromHex("#848484"),
+                IsEnabled = menuItem.Enabled,
                 CornerRadius = 0,
                 HasShadow = false,
                 BindingContext = menuItem

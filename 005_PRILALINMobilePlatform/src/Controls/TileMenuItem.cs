@@ -7,7 +7,7 @@ namespace PRILALIN.Mobile.Platform.Controls
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
-        private bool _enabled;
+        private bool _enabled = true;
 
         /// <summary>
         /// Only Enabled notifies, so changes to these properties after binding do not reach the

@@ -373,6 +373,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
             else
             {
                 existingLabel.Amount += Amount;
+                App.AppSettings.LabelStack = App.LabelPrintingModel.LabelStackItems;
             }
 
             // Resets the input for the next article; the amount goes back to 1.

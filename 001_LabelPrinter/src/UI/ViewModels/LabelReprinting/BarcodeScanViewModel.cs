@@ -303,7 +303,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
                             IsBusy = false;
                             break;
                         case DtoViewBarcodeCapture.ScanLabelAndPrint:
-                            await PrintCurrentLabel(scanResult.BarcodeData);
+                            await PrintCurrentLabel(App.ScannedArticleModel.Barcode ?? scanResult.BarcodeData);
                             IsBusy = false;
                             break;
                         case DtoViewBarcodeCapture.EnterLabelAndPrint:
@@ -468,7 +468,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
         {
             try
             {
-                // Prints the raw scanned data, not the filtered PLU, as a single copy.
+                // Prints the given barcode (the filtered PLU; Aztec codes as scanned) as a single copy.
                 await NavigateNext(new Views.LabelReprinting.PrintingPage(
                     new List<LabelPrinter.Models.ScannedArticleModel>{ new LabelPrinter.Models.ScannedArticleModel { Amount = 1, Barcode = barcode } }, 
                     false, _mobileSettings));

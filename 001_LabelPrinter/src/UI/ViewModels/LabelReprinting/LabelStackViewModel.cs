@@ -72,6 +72,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
                     foreach(var item in App.LabelPrintingModel.LabelStackItems)
                     {
                         Items.Add(item);
+                        item.PropertyChanged += (sender, e) => App.AppSettings.LabelStack = App.LabelPrintingModel.LabelStackItems;
                     }
                     Refreshing = false;
                 });
