@@ -117,6 +117,7 @@ namespace LabelPrinter.Host
                         var cell = cells[i];
                         var actions = cell.ContextActions.Select((m, j) => $"{j + 1}:{m.Text}").ToList();
                         sb.AppendLine($"{Num(new Row(lv, i, cell))}{CellText(cell)}{(actions.Count > 0 ? "  {ctx " + string.Join(" ", actions) + "}" : "")}");
+                        if (cell is ViewCell row) foreach (var control in row.View.Descendants().Where(x => x is InputView || x is Button || x is Stepper || x is Switch)) Walk(control, sb);
                     }
                     return;
                 case TableView tv:

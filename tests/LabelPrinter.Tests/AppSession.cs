@@ -48,11 +48,6 @@ namespace LabelPrinter.Tests
         /// <summary>Starts the app (again, as after a restart) and waits for the first page of the start-up flow.</summary>
         public void Start()
         {
-            HostPlatform.Run(async () =>
-            {
-                foreach (var popup in PopupNavigation.Instance.PopupStack)
-                    await PopupNavigation.Instance.RemovePageAsync(popup);
-            });
             HostPlatform.Run(() =>
             {
                 global::LabelPrinter.App.ScannedArticleModel = new Models.ScannedArticleModel();
@@ -151,6 +146,15 @@ namespace LabelPrinter.Tests
 
         public void Dispose()
         {
+            // Dialogs left open are closed with the back key (they answer Cancel), so no work of this app waits on.
+            HostPlatform.Run(async () =>
+            {
+                foreach (var popup in PopupNavigation.Instance.PopupStack)
+                {
+                    popup.SendBackButtonPressed();
+                    await PopupNavigation.Instance.RemovePageAsync(popup);
+                }
+            });
             Server.Dispose();
             try { Directory.Delete(DataFolder, true); } catch (IOException) { }
         }
