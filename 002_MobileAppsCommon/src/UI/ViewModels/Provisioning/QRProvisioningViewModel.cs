@@ -238,12 +238,12 @@ namespace MobileApps.Common.UI.ViewModels.Provisioning
                         {
                             if (mobileProvEx is NoConnectionException)
                             {
-                                await HandleProvisioningError(barcodeData, Localize("ProvisioningServiceNoConnection"));
+                                return await HandleProvisioningError(barcodeData, Localize("ProvisioningServiceNoConnection"));
                             }
 
                             if (mobileProvEx is ServerErrorException)
                             {
-                                await HandleProvisioningError(barcodeData,
+                                return await HandleProvisioningError(barcodeData,
                                     Localize("ProvisioningServiceInternalError"));
                             }
                         }
@@ -254,7 +254,7 @@ namespace MobileApps.Common.UI.ViewModels.Provisioning
                 {
                     if (provQrCode.HsmIp.Last().Equals(ip))
                     {
-                        await HandleProvisioningError(barcodeData, Localize("ProvisioningServiceNoConnection"));
+                        return await HandleProvisioningError(barcodeData, Localize("ProvisioningServiceNoConnection"));
                     }
                 }
             }
@@ -264,16 +264,16 @@ namespace MobileApps.Common.UI.ViewModels.Provisioning
                 await DisplayCustomAlert(Localize("Common.Error"), Localize("Common.InvalidQRData"), Localize("Common.OK"));
                 return false;
             }
-            await HandleProvisioningError(barcodeData, string.Format(Localize("ProvisioningFailed"),result?.ErrorCode,result?.ErrorMessage));
-            return false;
+            return await HandleProvisioningError(barcodeData, string.Format(Localize("ProvisioningFailed"),result?.ErrorCode,result?.ErrorMessage));
         }
 
-        private async Task HandleProvisioningError(string data, string message)
+        private async Task<bool> HandleProvisioningError(string data, string message)
         {
             if (await Page.DisplayCustomAlert(Localize("Common.Error"), message, Localize("Common.Retry"),Localize("Common.Cancel")))
             {
-                await RunProvisioning(data);
+                return await RunProvisioning(data);
             }
+            return false;
         }
 
         private BaseScannerView InitScanner()
