@@ -34,6 +34,8 @@ namespace HsmServer
         public List<PrintJob> PrintJobs { get; } = new List<PrintJob>();
         public List<ProvisionedDevice> Devices { get; } = new List<ProvisionedDevice>();
         public string PrintLogFile { get; }
+        /// <summary>How long an issued token is valid (exp); a short one lets the app's token run out.</summary>
+        public TimeSpan TokenLifetime { get; set; } = TimeSpan.FromHours(1);
 
         public static ServerHost Start(string url = DefaultUrl, string dataFile = null, string printLogFile = null)
             => new ServerHost(url, dataFile ?? Path.Combine(AppContext.BaseDirectory, "hsm-data.json"),
@@ -125,7 +127,7 @@ namespace HsmServer
             {
                 Issuer = "HSM",
                 Audience = "HSM",
-                Expires = DateTime.UtcNow.AddHours(1),
+                Expires = DateTime.UtcNow.Add(TokenLifetime),
                 Subject = new ClaimsIdentity(new[] { new Claim("sub", deviceId.ToString()), new Claim("system", systemTid) }),
                 SigningCredentials = new SigningCredentials(new X509SecurityKey(Certificate), SecurityAlgorithms.RsaSha256)
             };

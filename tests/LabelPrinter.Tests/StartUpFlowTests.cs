@@ -1,0 +1,181 @@
+using System;
+using System.Linq;
+using System.Threading;
+using HsmServer;
+using LabelPrinter.Host;
+using LabelPrinter.UI.ViewModels.MainMenu;
+using LabelPrinter.UI.Views.MainMenu;
+using MobileApps.Common.Settings;
+using MobileApps.Common.UI.Views.Authentication;
+using MobileApps.Common.UI.Views.Branch;
+using MobileApps.Common.UI.Views.Provisioning;
+using MobileApps.Common.UI.Views.Workplace;
+using MobileApps.Common.WebAPI;
+using PRILALIN.Mobile.Platform.Controls;
+using PRILALIN.Mobile.Platform.Scanner.Common;
+using Xamarin.Forms;
+using Xunit;
+
+namespace LabelPrinter.Tests
+{
+    /// <summary>The start-up flow's jobs: provisioning, operator sign-in, branch, workplace, token renewal.</summary>
+    [Collection("App")]
+    public class StartUpFlowTests
+    {
+        [Fact]
+        public void ManualProvisioningListsTheSystemsAndProvisionsTheChosenOne()
+        {
+            using var session = new AppSession();
+            session.Start();
+            var page = session.WaitFor<QRProvisioningPage>();
+            session.AcceptLicenceAlerts();
+            session.Tap(page, "Common.ManualEntry");
+            var manual = session.WaitFor<ManualProvisioningPage>();
+            HostPlatform.Run(() => AppSession.Descendants<ValidationEntry>(manual).Single().Text = AppSession.Address);
+            session.Tap(manual, "Connect");
+            var picker = AppSession.Descendants<ExtendedPicker>(manual).Single();
+            Assert.True(SpinWait.SpinUntil(() => picker.Items.Count > 0, 10000));
+            Assert.Equal(new[] { "Test system Nord", "Test system Sued" }, picker.Items);
+            HostPlatform.Run(() => picker.SelectedIndex = 1);
+            session.Tap(manual, "AcceptSystem");
+            session.WaitFor<OperatorAuthenticationPage>();
+            Assert.Equal("SYS2", session.Server.Devices.Single().SystemTID);
+            Assert.Equal("Test system Sued", ConnectivitySettings.SystemName);
+        }
+
+        [Fact]
+        public void QrProvisioningProvisionsTheScannedSystem()
+        {
+            using var session = new AppSession();
+            session.Start();
+            var page = session.WaitFor<QRProvisioningPage>();
+            session.AcceptLicenceAlerts();
+            session.Scan(Scanner(page), ProvisioningQr("SYS2"));
+            session.WaitFor<OperatorAuthenticationPage>();
+            Assert.Equal("SYS2", session.Server.Devices.Single().SystemTID);
+            Assert.Equal("Test system Sued", ConnectivitySettings.SystemName);
+            Assert.Equal($"http://{AppSession.Address}:53150/", ConnectivitySettings.MobileDeviceManagementEndpoint);
+        }
+
+        [Fact]
+        public void ProvisioningErrorFromTheServerIsShownAndARetryGoesOn()
+        {
+            using var session = new AppSession();
+            session.Start();
+            var page = session.WaitFor<QRProvisioningPage>();
+            session.AcceptLicenceAlerts();
+            session.Scan(Scanner(page), ProvisioningQr("SYS9"));
+            Assert.Equal("The device could not be registered (error 1): Unknown system 'SYS9'",
+                session.Answer("Unknown system", session.App.Localize("Common.Cancel")));
+            session.WaitFor<QRProvisioningPage>();
+            Assert.Empty(session.Server.Devices);
+
+            session.Scan(Scanner(page), ProvisioningQr("SYS9"));
+            session.Server.Data.Systems.Add(new SystemEntry { Tid = "SYS9", Name = "Test system Neu" });
+            session.Answer("Unknown system", session.App.Localize("Common.Retry"));
+            session.WaitFor<OperatorAuthenticationPage>();
+            Assert.Equal("SYS9", session.Server.Devices.Single().SystemTID);
+        }
+
+        [Fact]
+        public void SignInShowsTheRefusalInlineAndTheOperatorAfterTheRightPassword()
+        {
+            using var session = new AppSession();
+            StoreProvisioning(branch: 20);
+            session.Start();
+            var page = SignIn(session, "1002", "wrong");
+            var error = AppSession.Descendants<Label>(page).Single(l => l.Text == session.App.Localize("Exception_11002"));
+            Assert.True(error.IsVisible);
+            Assert.IsType<OperatorAuthenticationPage>(HostPlatform.CurrentPage);
+
+            SignIn(session, "1002", "secret");
+            var result = session.WaitFor<OperatorAuthenticationResultPage>();
+            Assert.Contains(AppSession.Descendants<Label>(result), l => l.Text == "Erika Beispiel");
+            Assert.Equal("1002", session.App.SharedAppSettings.UserId);
+        }
+
+        [Fact]
+        public void BranchPickerListsTheServersBranchesAndStoresTheChoice()
+        {
+            using var session = new AppSession();
+            StoreProvisioning(branch: null);
+            session.Start();
+            SignIn(session, "1001", "1234");
+            session.Tap(session.WaitFor<OperatorAuthenticationResultPage>(), "ApplyOperator");
+            var page = session.WaitFor<BranchPage>();
+            var picker = AppSession.Descendants<ExtendedPicker>(page).Single();
+            Assert.True(SpinWait.SpinUntil(() => picker.Items.Count > 0, 10000));
+            Assert.Equal(new[] { "Filiale Hamburg (10)", "Filiale Bremen (20)", "Filiale Kiel (30)", "Filiale Luebeck (40)" }, picker.Items);
+            HostPlatform.Run(() => picker.SelectedIndex = 2);
+            session.Tap(page, "ApplyBranch");
+            session.WaitFor<WorkplacePage>();
+            session.AcceptLicenceAlerts();
+            Assert.Equal(30, session.App.SharedAppSettings.BranchNumber);
+            Assert.Equal("Filiale Kiel", session.App.SharedAppSettings.BranchName);
+        }
+
+        [Fact]
+        public void WorkplaceQrCodeIsStoredAndTheMainMenuShowsTheHeader()
+        {
+            using var session = new AppSession();
+            StoreProvisioning(branch: 20);
+            session.Start();
+            SignIn(session, "1001", "1234");
+            session.Tap(session.WaitFor<OperatorAuthenticationResultPage>(), "ApplyOperator");
+            var page = session.WaitFor<WorkplacePage>();
+            session.AcceptLicenceAlerts();
+            session.Scan(Scanner(page), "{\"Workplace\":\"PRN-07\"}");
+            session.Tap(session.WaitFor<WorkplaceResultPage>(), "Workplace.Accept");
+            var menu = (MainMenuViewModel)session.WaitFor<MainMenuPage>().BindingContext;
+            Assert.True(SpinWait.SpinUntil(() => menu.System != null, 10000));
+            Assert.Equal("PRN-07", session.App.SharedAppSettings.Workplace);
+            Assert.Equal(new[] { "PRN-07", "Filiale Bremen (20)", "Max Muster", "Test system Nord" },
+                new[] { menu.Workplace, menu.Branch, menu.Operator, menu.System });
+        }
+
+        [Fact]
+        public void ARepositoryFetchesTheTokenAgainWhenItHasExpired()
+        {
+            using var session = new AppSession();
+            session.Server.TokenLifetime = TimeSpan.FromSeconds(2);
+            session.StartAtMainMenu();
+            var expired = ProvisioningRepository.ValidToken;
+            Assert.True(SpinWait.SpinUntil(() => ProvisioningRepository.ValidToken == null, 10000));
+            session.Server.TokenLifetime = TimeSpan.FromHours(1);
+            var branches = HostPlatform.Run(() => new BranchRepository().ListBranches());
+            Assert.Equal(4, branches.Count);
+            Assert.NotNull(ProvisioningRepository.ValidToken);
+            Assert.NotEqual(expired, ProvisioningRepository.ValidToken);
+        }
+
+        static string ProvisioningQr(string system) =>
+            $"{{\"HsmId\":\"6f1c2a4e-3b7d-4e21-9a55-0c8d7e2f4b10\",\"HsmIp\":[\"{AppSession.Address}\"],\"System\":\"{system}\"}}";
+
+        static BaseScannerView Scanner(Page page) => AppSession.Descendants<BaseScannerView>(page).Single();
+
+        /// <summary>A device provisioned before for SYS1, as the app stores it, with or without a branch.</summary>
+        static void StoreProvisioning(int? branch)
+        {
+            ConnectivitySettings.MobileDeviceManagementEndpoint = $"http://{AppSession.Address}:53150/";
+            ConnectivitySettings.SystemTID = "SYS1";
+            ConnectivitySettings.SystemName = "Test system Nord";
+            if (branch != null)
+                new SharedApplicationSettings { BranchNumber = branch.Value, BranchName = "Filiale Bremen" };
+        }
+
+        /// <summary>Types the operator's number and password on the sign-in page and taps "SearchOperator".</summary>
+        static OperatorAuthenticationPage SignIn(AppSession session, string number, string password)
+        {
+            var page = session.WaitFor<OperatorAuthenticationPage>();
+            HostPlatform.WaitIdle(); // the page's OnAppearing puts the stored number in first
+            HostPlatform.Run(() =>
+            {
+                var entries = AppSession.Descendants<ExtendedEntry>(page).ToList();
+                entries[0].Text = number;
+                entries[1].Text = password;
+            });
+            session.Tap(page, "SearchOperator");
+            return page;
+        }
+    }
+}
