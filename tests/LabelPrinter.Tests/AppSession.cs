@@ -66,12 +66,13 @@ namespace LabelPrinter.Tests
             ConnectivitySettings.MobileDeviceManagementEndpoint = $"http://{Address}:53150/";
             ConnectivitySettings.SystemTID = "SYS1";
             ConnectivitySettings.SystemName = "Test system Nord";
-            var shared = new SharedApplicationSettings { BranchNumber = 20, BranchName = "Filiale Bremen", Workplace = workplace };
+            var shared = new SharedApplicationSettings { UserId = "1001", BranchNumber = 20, BranchName = "Filiale Bremen", Workplace = workplace };
             Start();
             var signIn = (OperatorAuthenticationViewModel)WaitFor<OperatorAuthenticationPage>().BindingContext;
+            // The page puts the stored operator number in once it has appeared.
+            Assert.True(SpinWait.SpinUntil(() => signIn.OperatorNumber == "1001", 10000));
             HostPlatform.Run(() =>
             {
-                signIn.OperatorNumber = "1001";
                 signIn.OperatorPassword = "1234";
                 signIn.SendCommand.Execute(null);
             });
