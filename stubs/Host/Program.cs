@@ -47,7 +47,10 @@ namespace LabelPrinter.Host
 
         static void Draw()
         {
-            if (!HostPlatform.WaitIdle()) Console.WriteLine("(the app is still busy)");
+            // view models do their appearing work on the thread pool: give it a moment to reach the main thread
+            var idle = HostPlatform.WaitIdle();
+            System.Threading.Thread.Sleep(300);
+            if (!HostPlatform.WaitIdle() || !idle) Console.WriteLine("(the app is still busy)");
             var text = "";
             HostPlatform.Run(() => text = Render());
             Console.Write(text);
@@ -138,7 +141,7 @@ namespace LabelPrinter.Host
                     }
                     return;
             }
-            if (e is View v && Tappable(v)) sb.AppendLine($"{Num(v)}({v.GetType().Name}, tappable)");
+            if (e is View v && Tappable(v)) sb.AppendLine($"{Num(v)}({v.GetType().Name}, tappable{(v.IsEnabled ? "" : ", disabled")})");
             foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child, sb);
         }
 
