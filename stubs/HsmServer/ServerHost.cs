@@ -17,6 +17,11 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Microsoft.IdentityModel.Tokens;
+using PRILALIN.HSM.Mobile.Shared.Models;
+using PRILALIN.HSM.Mobile.Shared.Request;
+using PRILALIN.HSM.Mobile.Shared.Response;
+using PRILALIN.RSB.Mobile.Shared.Dto;
+using PRILALIN.RSB.Mobile.Shared.Request;
 
 namespace HsmServer
 {
@@ -70,7 +75,7 @@ namespace HsmServer
             {
                 var system = Data.Systems.FirstOrDefault(s => s.Tid == req.SystemTID);
                 if (system == null)
-                    return Results.Json(new { Success = false, ErrorData = new { Message = $"Unknown system '{req.SystemTID}'", ErrorCode = 1 } });
+                    return Results.Json(new ProvisioningResponse($"Unknown system '{req.SystemTID}'", 1));
                 lock (Devices)
                 {
                     Devices.RemoveAll(d => d.DeviceID == req.DeviceID);
@@ -78,18 +83,14 @@ namespace HsmServer
                 }
                 Console.WriteLine($"Provisioned device {req.DeviceID} '{req.DeviceName}' ({req.DeviceModel}) for system {system.Tid}");
                 var endpoint = $"{ctx.Request.Scheme}://{ctx.Request.Host}/";
-                return Results.Json(new
+                return Results.Json(new ProvisioningResponse(new ProvisioningSuccessData
                 {
-                    Success = true,
-                    SuccessData = new
-                    {
-                        Token = CreateToken(req.DeviceID, system.Tid),
-                        SigningKey = Convert.ToBase64String(Certificate.Export(X509ContentType.Cert)),
-                        HsmGuid = Data.HsmId,
-                        Data.HsmEnvironment,
-                        Configuration = new Dictionary<string, string> { ["RSB.MobileAddin.MobileAppServicesEndpoint"] = endpoint }
-                    }
-                });
+                    Token = CreateToken(req.DeviceID, system.Tid),
+                    SigningKey = Convert.ToBase64String(Certificate.Export(X509ContentType.Cert)),
+                    HsmGuid = Data.HsmId,
+                    HsmEnvironment = Data.HsmEnvironment,
+                    Configuration = new Dictionary<string, string> { ["RSB.MobileAddin.MobileAppServicesEndpoint"] = endpoint }
+                }));
             });
 
             app.MapGet("/api/mobile/getsettings", (HttpContext ctx) => Check(ctx, out _) ?? Results.Json(Data.MobileSettings));
@@ -101,14 +102,14 @@ namespace HsmServer
                 var denied = Check(ctx, out var op);
                 if (denied != null)
                     return denied;
-                if (req.GTINs == null || req.GTINs.Count == 0)
+                if (req.GTINs == null || req.GTINs.Length == 0)
                     return Results.BadRequest("No GTINs to print.");
                 if (!Data.Branches.Any(b => b.Number == req.ShopNumber))
                     return Results.BadRequest($"Unknown shop {req.ShopNumber}.");
                 var job = new PrintJob
                 {
-                    Time = DateTime.UtcNow, Printer = req.MachineName, Shop = req.ShopNumber, OperatorNumber = op.Number,
-                    OperatorName = req.OperatorName, DocType = req.DocType, Labels = req.GTINs
+                    Time = DateTime.UtcNow, Printer = req.MachineName, Shop = req.ShopNumber ?? -1, OperatorNumber = op.Number,
+                    OperatorName = req.OperatorName, DocType = req.DocType, Labels = req.GTINs.ToList()
                 };
                 lock (PrintJobs)
                 {
@@ -185,57 +186,13 @@ namespace HsmServer
         public string HsmEnvironment { get; set; }
         public List<SystemEntry> Systems { get; set; } = new List<SystemEntry>();
         public List<Operator> Operators { get; set; } = new List<Operator>();
-        public List<Branch> Branches { get; set; } = new List<Branch>();
-        public MobileSettings MobileSettings { get; set; } = new MobileSettings();
+        public List<DtoBranch> Branches { get; set; } = new List<DtoBranch>();
+        public DtoMobileSettings MobileSettings { get; set; } = new DtoMobileSettings();
     }
 
     public class SystemEntry { public string Tid { get; set; } public string Name { get; set; } }
     public class Operator { public string Number { get; set; } public string Password { get; set; } public string Name { get; set; } }
-    public class Branch { public int Number { get; set; } public string Text { get; set; } }
-
-    public class MobileSettings
-    {
-        public List<CodePattern> CodePattern { get; set; } = new List<CodePattern>();
-        public List<BarcodeTypesEntry> BarcodeTypes { get; set; } = new List<BarcodeTypesEntry>();
-        public LabelPrinterSettings LabelPrinterSettings { get; set; } = new LabelPrinterSettings();
-    }
-
-    public class CodePattern { public int Prio { get; set; } public string Regex { get; set; } public string Prefix { get; set; } public string Suffix { get; set; } }
-    /// <summary>BarcodeTypes: flags with the app's BarcodeType bits (EAN13 = 128, EAN8 = 64, CODE_128 = 16, QR = 2048, ...).</summary>
-    public class BarcodeTypesEntry { public string TargetDomain { get; set; } public int BarcodeTypes { get; set; } }
-
-    /// <summary>The numbers of the app's Dto* enums (LabelStackBehavior 0 split / 1 group, ViewBarcodeCapture 0 confirm / 1 print / 2 enter, ...).</summary>
-    public class LabelPrinterSettings
-    {
-        public int Id { get; set; }
-        public int LabelStackBehavior { get; set; }
-        public int ViewAfterPrinting { get; set; }
-        public int ViewBarcodeCapture { get; set; }
-        public int PrimaryButtonBarcodeCapture { get; set; }
-        public int LabelScanMode { get; set; }
-    }
-
-    public class ProvisioningRequest
-    {
-        public string AppID { get; set; }
-        public Guid DeviceID { get; set; }
-        public string SystemTID { get; set; }
-        public string DeviceName { get; set; }
-        public string DeviceModel { get; set; }
-    }
-
     public class ProvisionedDevice { public Guid DeviceID { get; set; } public string DeviceName { get; set; } public string SystemTID { get; set; } public string AppID { get; set; } }
-
-    public class GtinCopy { public string Gtin { get; set; } public int Copies { get; set; } }
-
-    public class PrintRequest
-    {
-        public string DocType { get; set; }
-        public List<GtinCopy> GTINs { get; set; }
-        public string MachineName { get; set; }
-        public string OperatorName { get; set; }
-        public int ShopNumber { get; set; }
-    }
 
     public class PrintJob
     {

@@ -5,6 +5,7 @@ using LabelPrinter.UI.ViewModels.LabelReprinting;
 using LabelPrinter.UI.ViewModels.MainMenu;
 using LabelPrinter.UI.Views.LabelReprinting;
 using LabelPrinter.UI.Views.MainMenu;
+using PRILALIN.HSM.Mobile.Shared.Models;
 using PRILALIN.Mobile.Platform.Controls;
 using Xamarin.Forms;
 using Xunit;
@@ -65,7 +66,7 @@ namespace LabelPrinter.Tests
         public void TypedBarcodePrintsNowAndReturnsToTheScanner()
         {
             using var session = new AppSession();
-            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = 2; // EnterLabelAndPrint
+            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = DtoViewBarcodeCapture.EnterLabelAndPrint; // EnterLabelAndPrint
             var menu = session.StartAtMainMenu();
             Assert.True(TapTile(session, menu, "Tile.LabePrint"));
 
@@ -82,7 +83,7 @@ namespace LabelPrinter.Tests
         public void ScannedCodePrintsItsPluAndReturnsToTheScannerWhoseManualEntryIsEditable()
         {
             using var session = new AppSession();
-            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = 1; // ScanLabelAndPrint
+            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = DtoViewBarcodeCapture.ScanLabelAndPrint;
             var menu = session.StartAtMainMenu();
             Assert.True(TapTile(session, menu, "Tile.LabePrint"));
             var scan = session.WaitFor<BarcodeScanPage>();
@@ -103,7 +104,7 @@ namespace LabelPrinter.Tests
         public void AddedLabelsAreGroupedAndKeptOrClearedAfterARestart()
         {
             using var session = new AppSession();
-            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = 2;
+            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = DtoViewBarcodeCapture.EnterLabelAndPrint;
             Assert.True(TapTile(session, session.StartAtMainMenu(), "Tile.LabePrint"));
             var enter = session.WaitFor<BarcodeEnterPage>();
             Enter(session, enter, Ean13, 1, "BarcodeEnter.BtnAddToLabelStack");
@@ -126,7 +127,7 @@ namespace LabelPrinter.Tests
         public void LabelStackChangesAmountsRemovesAndPrintsAllThenIsEmpty()
         {
             using var session = new AppSession();
-            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = 2;
+            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = DtoViewBarcodeCapture.EnterLabelAndPrint;
             var menu = session.StartAtMainMenu();
             Assert.False(TapTile(session, menu, "Tile.LabelStack"));
             Assert.True(TapTile(session, menu, "Tile.LabePrint"));
@@ -157,8 +158,8 @@ namespace LabelPrinter.Tests
         public void PrintingPageReprintsAfterConfirmationOpensTheNextCapturePageAndTheMainMenu()
         {
             using var session = new AppSession();
-            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = 2;
-            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewAfterPrinting = 1; // StartPage
+            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = DtoViewBarcodeCapture.EnterLabelAndPrint;
+            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewAfterPrinting = DtoViewAfterPrinting.StartPage;
             Assert.True(TapTile(session, session.StartAtMainMenu(), "Tile.LabePrint"));
             Enter(session, session.WaitFor<BarcodeEnterPage>(), Ean13, 1, "BarcodeEnter.BtnInstantPrinting");
             var printing = session.WaitFor<PrintingPage>();
@@ -187,7 +188,7 @@ namespace LabelPrinter.Tests
         public void ServerErrorOnPrintingShowsItsMessageAndReturns()
         {
             using var session = new AppSession();
-            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = 2;
+            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = DtoViewBarcodeCapture.EnterLabelAndPrint;
             Assert.True(TapTile(session, session.StartAtMainMenu(), "Tile.LabePrint"));
             var enter = session.WaitFor<BarcodeEnterPage>();
             session.Server.Data.Operators.Single(o => o.Number == "1001").Password = "changed";

@@ -120,7 +120,7 @@ namespace LabelPrinter.Tests
             var scan = session.WaitFor<BarcodeScanPage>();
             session.AcceptLicenceAlerts();
 
-            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = 2; // EnterLabelAndPrint
+            session.Server.Data.MobileSettings.LabelPrinterSettings.ViewBarcodeCapture = DtoViewBarcodeCapture.EnterLabelAndPrint;
             HostPlatform.Run(() => scan.Navigation.PopAsync());
             Assert.True(LabelPrintingTests.TapTile(session, session.WaitFor<MainMenuPage>(), "Tile.LabePrint"));
 
