@@ -96,6 +96,9 @@ namespace LabelPrinter.Tests
                 HostPlatform.Run(() => page = Leaf(UnderPopups()) as T);
                 return page != null;
             }, timeoutMs), $"expected {typeof(T).Name}, saw {HostPlatform.CurrentPage?.GetType().Name} {(HostPlatform.CurrentPage as PromptDialog)?.Message}");
+            // view models do their appearing work on the thread pool: give it a moment to reach the main thread
+            Thread.Sleep(300);
+            HostPlatform.WaitIdle();
             return page;
         }
 

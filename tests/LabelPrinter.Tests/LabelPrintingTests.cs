@@ -112,13 +112,14 @@ namespace LabelPrinter.Tests
 
             var menu = session.StartAtMainMenu();
             session.Answer(session.App.Localize("MainMenu.KeepLabelStack"), session.App.Localize("Common.Keep"));
+            Assert.True(SpinWait.SpinUntil(() => App.LabelPrintingModel.LabelStackItems.Any(), 10000));
             Assert.Equal(Ean13 + ":3", string.Join(" ", App.LabelPrintingModel.LabelStackItems.Select(l => $"{l.Barcode}:{l.Amount}")));
             Assert.True(TapTile(session, menu, "Tile.LabelStack"));
             session.WaitFor<LabelStackPage>();
 
             session.StartAtMainMenu();
             session.Answer(session.App.Localize("MainMenu.KeepLabelStack"), session.App.Localize("Common.Clear"));
-            HostPlatform.WaitIdle();
+            Assert.True(SpinWait.SpinUntil(() => App.AppSettings.LabelStack.Count == 0, 10000));
             Assert.Empty(App.LabelPrintingModel.LabelStackItems);
             Assert.Empty(App.AppSettings.LabelStack);
         }
@@ -139,6 +140,7 @@ namespace LabelPrinter.Tests
             var stack = session.WaitFor<LabelStackPage>();
 
             var rows = ((ITemplatedItemsView<Cell>)AppSession.Descendants<ListView>(stack).Single()).TemplatedItems;
+            Assert.True(SpinWait.SpinUntil(() => rows.Count == 2, 10000));
             HostPlatform.Run(() => AppSession.Descendants<Stepper>(((ViewCell)rows[0]).View).Single().Value = 4);
             Assert.Equal($"{Ean13}:4 {Ean8}:1", Stored());
             HostPlatform.Run(() => ((IMenuItemController)rows[1].ContextActions.Single()).Activate());

@@ -6,6 +6,7 @@ using LabelPrinter.Host;
 using LabelPrinter.UI.ViewModels.MainMenu;
 using LabelPrinter.UI.Views.MainMenu;
 using MobileApps.Common.Settings;
+using MobileApps.Common.UI.ViewModels.Authentication;
 using MobileApps.Common.UI.Views.Authentication;
 using MobileApps.Common.UI.Views.Branch;
 using MobileApps.Common.UI.Views.Provisioning;
@@ -90,7 +91,7 @@ namespace LabelPrinter.Tests
 
             SignIn(session, "1002", "secret");
             var result = session.WaitFor<OperatorAuthenticationResultPage>();
-            Assert.Contains(AppSession.Descendants<Label>(result), l => l.Text == "Erika Beispiel");
+            Assert.True(SpinWait.SpinUntil(() => AppSession.Descendants<Label>(result).Any(l => l.Text == "Erika Beispiel"), 10000));
             Assert.Equal("1002", session.App.SharedAppSettings.UserId);
         }
 
@@ -159,15 +160,20 @@ namespace LabelPrinter.Tests
             ConnectivitySettings.MobileDeviceManagementEndpoint = $"http://{AppSession.Address}:53150/";
             ConnectivitySettings.SystemTID = "SYS1";
             ConnectivitySettings.SystemName = "Test system Nord";
+            var shared = new SharedApplicationSettings { UserId = "1001" };
             if (branch != null)
-                new SharedApplicationSettings { BranchNumber = branch.Value, BranchName = "Filiale Bremen" };
+            {
+                shared.BranchNumber = branch.Value;
+                shared.BranchName = "Filiale Bremen";
+            }
         }
 
         /// <summary>Types the operator's number and password on the sign-in page and taps "SearchOperator".</summary>
         static OperatorAuthenticationPage SignIn(AppSession session, string number, string password)
         {
             var page = session.WaitFor<OperatorAuthenticationPage>();
-            HostPlatform.WaitIdle(); // the page's OnAppearing puts the stored number in first
+            // the page's OnAppearing puts the stored number in first
+            Assert.True(SpinWait.SpinUntil(() => ((OperatorAuthenticationViewModel)page.BindingContext).OperatorNumber != null, 10000));
             HostPlatform.Run(() =>
             {
                 var entries = AppSession.Descendants<ExtendedEntry>(page).ToList();
