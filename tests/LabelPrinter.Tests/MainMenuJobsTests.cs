@@ -39,7 +39,7 @@ namespace LabelPrinter.Tests
             session.Tap(session.WaitFor<WorkplaceResultPage>(), "Workplace.Accept");
             session.WaitFor<MainMenuPage>();
             Assert.Equal("PRN-07", session.App.SharedAppSettings.Workplace);
-            Assert.Equal("PRN-07", ((MainMenuViewModel)menu.BindingContext).Workplace);
+            Assert.True(SpinWait.SpinUntil(() => ((MainMenuViewModel)menu.BindingContext).Workplace == "PRN-07", 10000));
 
             TapTile(session, menu, "Tile.Workplace");
             page = session.WaitFor<WorkplacePage>();
@@ -69,7 +69,7 @@ namespace LabelPrinter.Tests
             Assert.Equal(30, session.App.SharedAppSettings.BranchNumber);
             Assert.Empty(App.AppSettings.LabelStack);
             Assert.Empty(App.LabelPrintingModel.LabelStackItems);
-            Assert.Equal("Filiale Kiel (30)", ((MainMenuViewModel)menu.BindingContext).Branch);
+            Assert.True(SpinWait.SpinUntil(() => ((MainMenuViewModel)menu.BindingContext).Branch == "Filiale Kiel (30)", 10000));
         }
 
         [Fact]

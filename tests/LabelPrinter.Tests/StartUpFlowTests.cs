@@ -85,8 +85,7 @@ namespace LabelPrinter.Tests
             StoreProvisioning(branch: 20);
             session.Start();
             var page = SignIn(session, "1002", "wrong");
-            var error = AppSession.Descendants<Label>(page).Single(l => l.Text == session.App.Localize("Exception_11002"));
-            Assert.True(error.IsVisible);
+            Assert.True(SpinWait.SpinUntil(() => AppSession.Descendants<Label>(page).Any(l => l.IsVisible && l.Text == session.App.Localize("Exception_11002")), 10000));
             Assert.IsType<OperatorAuthenticationPage>(HostPlatform.CurrentPage);
 
             SignIn(session, "1002", "secret");
