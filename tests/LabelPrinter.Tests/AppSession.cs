@@ -63,19 +63,9 @@ namespace LabelPrinter.Tests
         /// </summary>
         public MainMenuPage StartAtMainMenu(string workplace = "PRN-01")
         {
-            ConnectivitySettings.MobileDeviceManagementEndpoint = $"http://{Address}:53150/";
-            ConnectivitySettings.SystemTID = "SYS1";
-            ConnectivitySettings.SystemName = "Test system Nord";
-            var shared = new SharedApplicationSettings { UserId = "1001", BranchNumber = 20, BranchName = "Filiale Bremen", Workplace = workplace };
+            StoreProvisioning(branch: 20, workplace);
             Start();
-            var signIn = (OperatorAuthenticationViewModel)WaitFor<OperatorAuthenticationPage>().BindingContext;
-            // The page puts the stored operator number in once it has appeared.
-            Assert.True(SpinWait.SpinUntil(() => signIn.OperatorNumber == "1001", 10000));
-            HostPlatform.Run(() =>
-            {
-                signIn.OperatorPassword = "1234";
-                signIn.SendCommand.Execute(null);
-            });
+            SignIn("1001", "1234");
             Tap(WaitFor<OperatorAuthenticationResultPage>(), "ApplyOperator");
             if (workplace == null)
             {
@@ -84,6 +74,36 @@ namespace LabelPrinter.Tests
                 HostPlatform.Run(() => workplacePage.ToolbarItems.Single().Command.Execute(null));
             }
             return WaitFor<MainMenuPage>();
+        }
+
+        /// <summary>A device provisioned before for SYS1 by operator 1001, as the app stores it, with or without a branch.</summary>
+        public void StoreProvisioning(int? branch, string workplace = null)
+        {
+            ConnectivitySettings.MobileDeviceManagementEndpoint = $"http://{Address}:53150/";
+            ConnectivitySettings.SystemTID = "SYS1";
+            ConnectivitySettings.SystemName = "Test system Nord";
+            var shared = new SharedApplicationSettings { UserId = "1001", Workplace = workplace };
+            if (branch != null)
+            {
+                shared.BranchNumber = branch.Value;
+                shared.BranchName = "Filiale Bremen";
+            }
+        }
+
+        /// <summary>Types the operator's number and password on the sign-in page and taps "SearchOperator".</summary>
+        public OperatorAuthenticationPage SignIn(string number, string password)
+        {
+            var page = WaitFor<OperatorAuthenticationPage>();
+            // the page's OnAppearing puts the stored number in first
+            Assert.True(SpinWait.SpinUntil(() => ((OperatorAuthenticationViewModel)page.BindingContext).OperatorNumber != null, 10000));
+            HostPlatform.Run(() =>
+            {
+                var entries = Descendants<ExtendedEntry>(page).ToList();
+                entries[0].Text = number;
+                entries[1].Text = password;
+            });
+            Tap(page, "SearchOperator");
+            return page;
         }
 
         /// <summary>Waits until the visible page (under any popup) is a T.</summary>

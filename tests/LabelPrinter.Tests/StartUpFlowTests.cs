@@ -82,13 +82,13 @@ namespace LabelPrinter.Tests
         public void SignInShowsTheRefusalInlineAndTheOperatorAfterTheRightPassword()
         {
             using var session = new AppSession();
-            StoreProvisioning(branch: 20);
+            session.StoreProvisioning(branch: 20);
             session.Start();
-            var page = SignIn(session, "1002", "wrong");
+            var page = session.SignIn("1002", "wrong");
             Assert.True(SpinWait.SpinUntil(() => AppSession.Descendants<Label>(page).Any(l => l.IsVisible && l.Text == session.App.Localize("Exception_11002")), 10000));
             Assert.IsType<OperatorAuthenticationPage>(HostPlatform.CurrentPage);
 
-            SignIn(session, "1002", "secret");
+            session.SignIn("1002", "secret");
             var result = session.WaitFor<OperatorAuthenticationResultPage>();
             Assert.True(SpinWait.SpinUntil(() => AppSession.Descendants<Label>(result).Any(l => l.Text == "Erika Beispiel"), 10000));
             Assert.Equal("1002", session.App.SharedAppSettings.UserId);
@@ -98,9 +98,9 @@ namespace LabelPrinter.Tests
         public void BranchPickerListsTheServersBranchesAndStoresTheChoice()
         {
             using var session = new AppSession();
-            StoreProvisioning(branch: null);
+            session.StoreProvisioning(branch: null);
             session.Start();
-            SignIn(session, "1001", "1234");
+            session.SignIn("1001", "1234");
             session.Tap(session.WaitFor<OperatorAuthenticationResultPage>(), "ApplyOperator");
             var page = session.WaitFor<BranchPage>();
             var picker = AppSession.Descendants<ExtendedPicker>(page).Single();
@@ -118,9 +118,9 @@ namespace LabelPrinter.Tests
         public void WorkplaceQrCodeIsStoredAndTheMainMenuShowsTheHeader()
         {
             using var session = new AppSession();
-            StoreProvisioning(branch: 20);
+            session.StoreProvisioning(branch: 20);
             session.Start();
-            SignIn(session, "1001", "1234");
+            session.SignIn("1001", "1234");
             session.Tap(session.WaitFor<OperatorAuthenticationResultPage>(), "ApplyOperator");
             var page = session.WaitFor<WorkplacePage>();
             session.AcceptLicenceAlerts();
@@ -152,35 +152,5 @@ namespace LabelPrinter.Tests
             $"{{\"HsmId\":\"6f1c2a4e-3b7d-4e21-9a55-0c8d7e2f4b10\",\"HsmIp\":[\"{AppSession.Address}\"],\"System\":\"{system}\"}}";
 
         static BaseScannerView Scanner(Page page) => AppSession.Descendants<BaseScannerView>(page).Single();
-
-        /// <summary>A device provisioned before for SYS1, as the app stores it, with or without a branch.</summary>
-        static void StoreProvisioning(int? branch)
-        {
-            ConnectivitySettings.MobileDeviceManagementEndpoint = $"http://{AppSession.Address}:53150/";
-            ConnectivitySettings.SystemTID = "SYS1";
-            ConnectivitySettings.SystemName = "Test system Nord";
-            var shared = new SharedApplicationSettings { UserId = "1001" };
-            if (branch != null)
-            {
-                shared.BranchNumber = branch.Value;
-                shared.BranchName = "Filiale Bremen";
-            }
-        }
-
-        /// <summary>Types the operator's number and password on the sign-in page and taps "SearchOperator".</summary>
-        static OperatorAuthenticationPage SignIn(AppSession session, string number, string password)
-        {
-            var page = session.WaitFor<OperatorAuthenticationPage>();
-            // the page's OnAppearing puts the stored number in first
-            Assert.True(SpinWait.SpinUntil(() => ((OperatorAuthenticationViewModel)page.BindingContext).OperatorNumber != null, 10000));
-            HostPlatform.Run(() =>
-            {
-                var entries = AppSession.Descendants<ExtendedEntry>(page).ToList();
-                entries[0].Text = number;
-                entries[1].Text = password;
-            });
-            session.Tap(page, "SearchOperator");
-            return page;
-        }
     }
 }
