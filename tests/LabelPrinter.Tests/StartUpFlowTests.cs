@@ -45,6 +45,27 @@ namespace LabelPrinter.Tests
         }
 
         [Fact]
+        public void ManualProvisioningWhereNothingListensShowsTheNoConnectionAlertAboveTheSpinner()
+        {
+            using var session = new AppSession();
+            session.Start();
+            var page = session.WaitFor<QRProvisioningPage>();
+            session.AcceptLicenceAlerts();
+            session.Tap(page, "Common.ManualEntry");
+            var manual = session.WaitFor<ManualProvisioningPage>();
+            var entry = AppSession.Descendants<ValidationEntry>(manual).Single();
+            HostPlatform.Run(() => entry.Text = "127.0.0.3");
+            session.Tap(manual, "Connect");
+            session.Answer(session.App.Localize("ProvisioningServiceNoConnection"), session.App.Localize("Common.OK"));
+            Assert.True(SpinWait.SpinUntil(() => HostPlatform.CurrentPage == manual, 10000), $"saw {HostPlatform.CurrentPage?.GetType().Name}");
+
+            HostPlatform.Run(() => entry.Text = AppSession.Address);
+            session.Tap(manual, "Connect");
+            var picker = AppSession.Descendants<ExtendedPicker>(manual).Single();
+            Assert.True(SpinWait.SpinUntil(() => picker.Items.Count > 0, 10000));
+        }
+
+        [Fact]
         public void QrProvisioningProvisionsTheScannedSystem()
         {
             using var session = new AppSession();

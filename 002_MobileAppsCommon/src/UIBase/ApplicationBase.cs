@@ -324,7 +324,7 @@ namespace MobileApps.Common.UIBase
             Task.WaitAny(process, Task.Delay(1000 * blockAfterSeconds));
             if (!process.IsCompleted)
             {
-                // Block and unblock each post their work to the main thread. Unblock runs in the
+                // Unblock posts its work to the main thread. It runs in the
                 // finally block, so the overlay is removed even when the action throws. After that
                 // the exception is passed on to the caller.
                 BlockUI(blockMessage, asPopup);
@@ -341,25 +341,25 @@ namespace MobileApps.Common.UIBase
 
         public void BlockUI(string message = null, bool asPopup = true)
         {
-            Task.Run(() =>
+            if (string.IsNullOrWhiteSpace(message))
             {
-                if (string.IsNullOrWhiteSpace(message))
+                message = Localize("DefaultBlockerMessage");
+            }
+            Func<Task> block = async () =>
+            {
+                if (asPopup)
                 {
-                    message = Localize("DefaultBlockerMessage");
-                }
-                this.BeginInvokeOnMainThreadAsync(async () =>
-                {
-                    if (asPopup)
-                    {
 
-                        await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new WaitSpinnerPopup(message));
-                    }
-                    else
-                    {
-                        await Application.Current.MainPage.Navigation.PushModalAsync(new WaitSpinnerPage(message));
-                    }
-                });
-            });
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new WaitSpinnerPopup(message));
+                }
+                else
+                {
+                    await Application.Current.MainPage.Navigation.PushModalAsync(new WaitSpinnerPage(message));
+                }
+            };
+            // On the main thread the spinner is shown at once, ahead of the blocked action's continuations that are
+            // already queued there, so that a popup the action opens lies above it.
+            if (Device.IsInvokeRequired) { this.BeginInvokeOnMainThreadAsync(block); } else { block(); }
         }
 
         public  void UnBlockUI()
