@@ -109,6 +109,7 @@ namespace LabelPrinter.Tests
             var enter = session.WaitFor<BarcodeEnterPage>();
             Enter(session, enter, Ean13, 1, "BarcodeEnter.BtnAddToLabelStack");
             Enter(session, enter, Ean13, 2, "BarcodeEnter.BtnAddToLabelStack");
+            Assert.Equal("3", ToolbarItemBadgeService.Badge(((BarcodeEnterViewModel)enter.BindingContext).StackIcon));
 
             var menu = session.StartAtMainMenu();
             session.Answer(session.App.Localize("MainMenu.KeepLabelStack"), session.App.Localize("Common.Keep"));

@@ -5,6 +5,7 @@ using LabelPrinter.UI.ViewModels.LabelReprinting;
 using LabelPrinter.UI.Views.LabelReprinting;
 using LabelPrinter.UI.Views.MainMenu;
 using PRILALIN.HSM.Mobile.Shared.Models;
+using PRILALIN.Mobile.FontAwesome;
 using PRILALIN.Mobile.Platform.Scanner.Common;
 using Xunit;
 
@@ -34,10 +35,10 @@ namespace LabelPrinter.Tests
             });
         }
 
-        /// <summary>"Add to label stack" on a typed barcode (manual entry form).</summary>
+        /// <summary>"Add to label stack" on a typed barcode (manual entry form, whose page hands its stack icon on).</summary>
         static void Add(DtoMobileSettings settings, string barcode, int amount)
         {
-            var vm = new BarcodeEnterViewModel(settings) { Barcode = barcode, Amount = amount };
+            var vm = new BarcodeEnterViewModel(settings) { Barcode = barcode, Amount = amount, StackIcon = new FontAwesomeToolbarIcon() };
             HostPlatform.Run(() => vm.CmdAddToLabelStack.Execute(null));
         }
 

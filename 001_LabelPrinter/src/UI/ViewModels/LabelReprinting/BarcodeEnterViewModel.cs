@@ -131,6 +131,11 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
             OnPropertyChanged(nameof(Amount));
             ActionEnabled = !string.IsNullOrEmpty(Barcode);
             HasMoreThanOne = App.LabelPrintingModel.LabelStackItems.Count > 0;
+            ShowStackCount();
+        }
+
+        private void ShowStackCount()
+        {
             // The badge shows the total of the label amounts, not the number of stack entries. For
             // example, two items with amounts 3 and 2 show "5".
             var occurrenceCount = App.LabelPrintingModel.LabelStackItems.Sum(l => l.Amount);
@@ -387,7 +392,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
             {
                 await Navigation.PopAsync();
             }
-            HasStack = App.LabelPrintingModel.LabelStackItems.Any();
+            ShowStackCount();
         });
 
         public ICommand CmdAbort => new BlockingCommand(async () =>
