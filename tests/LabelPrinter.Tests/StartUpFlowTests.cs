@@ -27,14 +27,8 @@ namespace LabelPrinter.Tests
         public void ManualProvisioningListsTheSystemsAndProvisionsTheChosenOne()
         {
             using var session = new AppSession();
-            session.Start();
-            var page = session.WaitFor<QRProvisioningPage>();
-            session.AcceptLicenceAlerts();
-            session.Tap(page, "Common.ManualEntry");
-            var manual = session.WaitFor<ManualProvisioningPage>();
-            HostPlatform.Run(() => AppSession.Descendants<ValidationEntry>(manual).Single().Text = AppSession.Address);
-            session.Tap(manual, "Connect");
-            var picker = AppSession.Descendants<ExtendedPicker>(manual).Single();
+            var manual = OpenManualEntry(session);
+            var picker = Connect(session, manual, AppSession.Address);
             Assert.True(SpinWait.SpinUntil(() => picker.Items.Count > 0, 10000));
             Assert.Equal(new[] { "Test system Nord", "Test system Sued" }, picker.Items);
             HostPlatform.Run(() => picker.SelectedIndex = 1);
@@ -48,21 +42,30 @@ namespace LabelPrinter.Tests
         public void ManualProvisioningWhereNothingListensShowsTheNoConnectionAlertAboveTheSpinner()
         {
             using var session = new AppSession();
+            var manual = OpenManualEntry(session);
+            Connect(session, manual, "127.0.0.3");
+            session.Answer(session.App.Localize("ProvisioningServiceNoConnection"), session.App.Localize("Common.OK"));
+            Assert.True(SpinWait.SpinUntil(() => HostPlatform.CurrentPage == manual, 10000), $"saw {HostPlatform.CurrentPage?.GetType().Name}");
+            var picker = Connect(session, manual, AppSession.Address);
+            Assert.True(SpinWait.SpinUntil(() => picker.Items.Count > 0, 10000));
+        }
+
+        /// <summary>A new device: past the scanner's licence alerts to the manual entry page.</summary>
+        static ManualProvisioningPage OpenManualEntry(AppSession session)
+        {
             session.Start();
             var page = session.WaitFor<QRProvisioningPage>();
             session.AcceptLicenceAlerts();
             session.Tap(page, "Common.ManualEntry");
-            var manual = session.WaitFor<ManualProvisioningPage>();
-            var entry = AppSession.Descendants<ValidationEntry>(manual).Single();
-            HostPlatform.Run(() => entry.Text = "127.0.0.3");
-            session.Tap(manual, "Connect");
-            session.Answer(session.App.Localize("ProvisioningServiceNoConnection"), session.App.Localize("Common.OK"));
-            Assert.True(SpinWait.SpinUntil(() => HostPlatform.CurrentPage == manual, 10000), $"saw {HostPlatform.CurrentPage?.GetType().Name}");
+            return session.WaitFor<ManualProvisioningPage>();
+        }
 
-            HostPlatform.Run(() => entry.Text = AppSession.Address);
+        /// <summary>Types the address and taps Connect; gives the system picker.</summary>
+        static ExtendedPicker Connect(AppSession session, ManualProvisioningPage manual, string address)
+        {
+            HostPlatform.Run(() => AppSession.Descendants<ValidationEntry>(manual).Single().Text = address);
             session.Tap(manual, "Connect");
-            var picker = AppSession.Descendants<ExtendedPicker>(manual).Single();
-            Assert.True(SpinWait.SpinUntil(() => picker.Items.Count > 0, 10000));
+            return AppSession.Descendants<ExtendedPicker>(manual).Single();
         }
 
         [Fact]
