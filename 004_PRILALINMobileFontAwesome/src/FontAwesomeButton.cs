@@ -47,6 +47,8 @@ namespace PRILALIN.Mobile.FontAwesome
             get => (string)GetValue(TextProperty);
             set
             {
+                // Stored first, so the getter and two-way bindings see the value set here too.
+                SetValue(TextProperty, value);
                 if (value != null)
                 {
                     // Matching uses the lowercased string, so case is ignored, but the plain-text

@@ -37,6 +37,8 @@ namespace PRILALIN.Mobile.FontAwesome
             get => (string)GetValue(TextProperty);
             set
             {
+                // Stored first, so the getter and two-way bindings see the value set here too.
+                SetValue(TextProperty, value);
                 if (value != null)
                 {
                     // Lowercasing applies to matching only; unrecognized values keep their

@@ -169,6 +169,8 @@ namespace PRILALIN.Mobile.Platform.Scanner.CortexDecoder
 
         protected override void OnBindingContextChanged()
         {
+            base.OnBindingContextChanged();
+
             if (_lastBindingContext != null)
             {
                 _lastBindingContext.Equals(BindingContext); // for debug use

@@ -58,5 +58,23 @@ namespace LabelPrinter.Tests
                 Assert.Equal("Settings", tapped);
             });
         }
+
+        [Fact]
+        public void TileMenuGreysOutItsOwnTileAndANewSourceReplacesTheTiles()
+        {
+            HostPlatform.Run(() =>
+            {
+                var print = new TileMenuItem { Text = "Print", FaIcon = "fal fa-tags", Enabled = true };
+                var menu = new TileMenu { ItemsSource = new ObservableCollection<TileMenuItem> { print } };
+                new TileMenu { ItemsSource = new ObservableCollection<TileMenuItem> { new TileMenuItem { Text = "Print", FaIcon = "fal fa-tags", Enabled = true } } };
+
+                print.Enabled = false;
+                Assert.False(menu.Children.Single().IsEnabled);
+
+                menu.ItemsSource = new ObservableCollection<TileMenuItem> { new TileMenuItem { Text = "Stack", Enabled = true }, new TileMenuItem { Text = "Info", Enabled = true } };
+                Assert.Equal(new[] { "Stack", "Info" }, menu.Children.Select(tile => ((TileMenuItem)tile.BindingContext).Text));
+                Assert.Single(menu.RowDefinitions);
+            });
+        }
     }
 }

@@ -2,7 +2,9 @@ using System.Linq;
 using LabelPrinter.Host;
 using PRILALIN.Mobile.FontAwesome;
 using PRILALIN.Mobile.Platform.Controls;
+using PRILALIN.Mobile.Platform.Partials;
 using PRILALIN.Mobile.Platform.Scanner.Common;
+using PRILALIN.Mobile.Platform.Scanner.CortexDecoder;
 using PRILALIN.Mobile.Platform.Validators;
 using Xamarin.Forms;
 using Xunit;
@@ -36,8 +38,48 @@ namespace LabelPrinter.Tests
                 Label plain = new FontAwesomeIcon { Text = "Branch 7" };
 
                 Assert.Equal("\uf007", icon.Text);
+                Assert.Equal("fas fa-user", ((FontAwesomeIcon)icon).Text);
                 Assert.Equal(FontAweSomeSupport.GetFont("fas"), icon.FontFamily);
                 Assert.Equal("Branch 7", plain.Text);
+            });
+        }
+
+        [Fact]
+        public void ListViewsTakeTheirCommandsAndSelectionFromTheBindingContext()
+        {
+            HostPlatform.Run(() =>
+            {
+                var context = new { Tapped = new Command<object>(_ => { }), LoadMore = new Command(() => { }), Selectable = true };
+                var plain = new NonSelectableListView { BindingContext = context };
+                plain.SetBinding(NonSelectableListView.TappedCommandProperty, "Tapped");
+                plain.SetBinding(NonSelectableListView.SelectionEnabledProperty, "Selectable");
+                var infinite = new InfiniteListView { BindingContext = context };
+                infinite.SetBinding(InfiniteListView.TappedCommandProperty, "Tapped");
+                infinite.SetBinding(InfiniteListView.LoadMoreCommandProperty, "LoadMore");
+
+                Assert.Same(context.Tapped, plain.TappedCommand);
+                Assert.True(plain.SelectionEnabled);
+                Assert.Same(context.Tapped, infinite.TappedCommand);
+                Assert.Same(context.LoadMore, infinite.LoadMoreCommand);
+            });
+        }
+
+        [Fact]
+        public void ScannerViewAndOverlaysTakeBoundValuesFromThePage()
+        {
+            HostPlatform.Run(() =>
+            {
+                var shadow = new ScannerOverlayShadow();
+                shadow.SetBinding(ScannerOverlayShadow.WindowBackgroundColorProperty, "Overlay");
+                var corners = new ScannerOverlayCorners();
+                corners.SetBinding(ScannerOverlayCorners.ColorProperty, "Overlay");
+                var scanner = new CortexScannerView();
+                var context = new { Overlay = Color.Red };
+                new ContentPage { Content = new StackLayout { Children = { shadow, corners, scanner } }, BindingContext = context };
+
+                Assert.Equal(Color.Red, shadow.WindowBackgroundColor);
+                Assert.Equal(Color.Red, corners.Color);
+                Assert.Same(context, scanner.Content.BindingContext);
             });
         }
 

@@ -46,7 +46,7 @@ namespace PRILALIN.Mobile.Platform.Controls
         /// platform gets Rect.
         /// </summary>
         public static readonly BindableProperty BorderStyleProperty =
-       BindableProperty.Create("TextAligment", typeof(BorderStyle), typeof(ExtendedEntry), Device.RuntimePlatform == Device.Android ? BorderStyle.None : BorderStyle.Rect, BindingMode.TwoWay);
+       BindableProperty.Create("BorderStyle", typeof(BorderStyle), typeof(ExtendedEntry), Device.RuntimePlatform == Device.Android ? BorderStyle.None : BorderStyle.Rect, BindingMode.TwoWay);
 
 
         public BorderStyle BorderStyle

@@ -46,7 +46,7 @@ namespace PRILALIN.Mobile.Platform.Controls
         /// Unlike ExtendedEntry, BorderStyle defaults to Rect on every platform, Android included.
         /// </summary>
         public static readonly BindableProperty BorderStyleProperty =
-       BindableProperty.Create("TextAligment", typeof(BorderStyle), typeof(ExtendedEntry), BorderStyle.Rect, BindingMode.TwoWay);
+       BindableProperty.Create("BorderStyle", typeof(BorderStyle), typeof(ExtendedEntry), BorderStyle.Rect, BindingMode.TwoWay);
 
 
         public BorderStyle BorderStyle

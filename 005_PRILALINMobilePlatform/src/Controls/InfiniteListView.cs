@@ -35,7 +35,7 @@ namespace PRILALIN.Mobile.Platform.Controls
         }
 
         public static readonly BindableProperty LoadMoreCommandProperty =
-          BindableProperty.Create("LoadMoreCommand", typeof(ICommand), typeof(InfiniteListView), null, BindingMode.OneWayToSource);
+          BindableProperty.Create("LoadMoreCommand", typeof(ICommand), typeof(InfiniteListView), null, BindingMode.OneWay);
 
         public ICommand LoadMoreCommand
         {
@@ -44,7 +44,7 @@ namespace PRILALIN.Mobile.Platform.Controls
         }
 
         public static readonly BindableProperty TappedCommandProperty =
-         BindableProperty.Create("TappedCommand", typeof(Command<object>), typeof(InfiniteListView), null, BindingMode.OneWayToSource);
+         BindableProperty.Create("TappedCommand", typeof(Command<object>), typeof(InfiniteListView), null, BindingMode.OneWay);
 
 
         public Command<object> TappedCommand
@@ -54,7 +54,7 @@ namespace PRILALIN.Mobile.Platform.Controls
         }
 
         public static readonly BindableProperty SelectionEnabledProperty =
-         BindableProperty.Create("SelectionEnabled", typeof(bool), typeof(InfiniteListView), true, BindingMode.OneWayToSource);
+         BindableProperty.Create("SelectionEnabled", typeof(bool), typeof(InfiniteListView), true, BindingMode.OneWay);
 
         public bool SelectionEnabled
         {

@@ -14,7 +14,7 @@ namespace PRILALIN.Mobile.Platform.Controls
         }
 
         public static readonly BindableProperty TappedCommandProperty =
-         BindableProperty.Create("TappedCommand", typeof(Command<object>), typeof(NonSelectableListView), null, BindingMode.OneWayToSource);
+         BindableProperty.Create("TappedCommand", typeof(Command<object>), typeof(NonSelectableListView), null, BindingMode.OneWay);
 
 
         public Command<object> TappedCommand
@@ -27,7 +27,7 @@ namespace PRILALIN.Mobile.Platform.Controls
         /// Defaults to false here, while InfiniteListView defaults to true.
         /// </summary>
         public static readonly BindableProperty SelectionEnabledProperty =
-         BindableProperty.Create("SelectionEnabled", typeof(bool), typeof(NonSelectableListView), false, BindingMode.OneWayToSource);
+         BindableProperty.Create("SelectionEnabled", typeof(bool), typeof(NonSelectableListView), false, BindingMode.OneWay);
 
         public bool SelectionEnabled
         {

@@ -21,10 +21,9 @@ namespace PRILALIN.Mobile.Platform.Controls
                 validateValue: null, propertyChanged: OnItemsSourceChanged);
 
         /// <summary>
-        /// Shared by every TileMenu instance and overwritten by each constructor, so property
-        /// changes look up tiles in the most recently created menu.
+        /// This menu's grid, where its items' property changes look up their tiles.
         /// </summary>
-        private static Grid _menuGrid = null;
+        private Grid _menuGrid = null;
 
         public TileMenu()
         {
@@ -43,6 +42,13 @@ namespace PRILALIN.Mobile.Platform.Controls
         {
             if (!(bindable is TileMenu tileMenu) || !(newValue is ObservableCollection<TileMenuItem>)) return;
 
+            // A new source replaces the tiles and rows of the old one.
+            if (oldValue is ObservableCollection<TileMenuItem> oldItems)
+                foreach (var oldItem in oldItems)
+                    oldItem.PropertyChanged -= tileMenu.PropertyChangedEvent;
+            tileMenu.TileGrid.Children.Clear();
+            tileMenu.TileGrid.RowDefinitions.Clear();
+
             // Tiles are laid out by ascending Order, not collection order; later changes to the
             // collection are not observed here.
             var itemsList = ((ObservableCollection<TileMenuItem>)newValue).OrderBy(m => m.Order).ToList();
@@ -50,9 +56,8 @@ namespace PRILALIN.Mobile.Platform.Controls
             for (var i = 0; i < itemsList.Count; i++)
             {
                 var menuItem = itemsList[i];
-                // Subscribes each item to a static handler; the subscription is never removed
-                // here.
-                menuItem.PropertyChanged += PropertyChangedEvent;
+                // Subscribes each item to this menu's handler, until another source replaces it.
+                menuItem.PropertyChanged += tileMenu.PropertyChangedEvent;
                 var tile = CreateTile(menuItem);
 
                 // Two tiles per row, so a new star-height row is added only for each even index;
@@ -114,7 +119,7 @@ namespace PRILALIN.Mobile.Platform.Controls
             return button;
         }
 
-        private static void PropertyChangedEvent(object sender, PropertyChangedEventArgs e)
+        private void PropertyChangedEvent(object sender, PropertyChangedEventArgs e)
         {
             if (!(sender is TileMenuItem item)) return;
             // Finds the tile by matching caption text, so items with the same Text resolve to the

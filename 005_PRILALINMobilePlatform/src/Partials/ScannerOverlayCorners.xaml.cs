@@ -86,9 +86,9 @@ namespace PRILALIN.Mobile.Platform.Partials
             InitializeComponent();
 
             // The DataTriggers bind BorderType without a Source, so they resolve against this
-            // context. Bindings set on this control from outside also resolve against the control
-            // itself.
-            BindingContext = this;
+            // context. Only the content gets it, so bindings set on this control from outside
+            // resolve against the page.
+            Content.BindingContext = this;
         }
 
         public Color Color

@@ -75,10 +75,10 @@ namespace PRILALIN.Mobile.Platform.Partials
         {
             InitializeComponent();
 
-            // The XAML binds through x:Reference to _parent and does not use this context. Setting
-            // it also makes bindings placed on the control from outside resolve against the
-            // control rather than the page.
-            BindingContext = this;
+            // The XAML binds through x:Reference to _parent and does not use this context. Only the
+            // content gets it, so bindings placed on the control from outside resolve against the
+            // page.
+            Content.BindingContext = this;
         }
 
         public Color WindowBackgroundColor
