@@ -28,10 +28,14 @@ namespace PRILALIN.Mobile.Platform.Droid
             };
             player.Completion += (object sender, EventArgs e) =>
             {
+                // Each play has its own player, released once its sound has finished.
+                player.Release();
                 tcs.SetResult(true);
             };
             // Offset and length select just this asset's bytes within the descriptor.
             player.SetDataSource(ss.FileDescriptor, ss.StartOffset, ss.Length);
+            // The player keeps its own copy of the descriptor once the source is set.
+            ss.Close();
             player.Prepare();
 
             return tcs.Task;

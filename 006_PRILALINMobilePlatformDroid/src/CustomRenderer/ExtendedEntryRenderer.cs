@@ -29,6 +29,10 @@ namespace PRILALIN.Mobile.Platform.Droid.CustomRenderer
         {
             base.OnElementChanged(e);
 
+            // A detached or recycled renderer has no element left to apply the border to.
+            if (e.NewElement == null)
+                return;
+
             var view = (ExtendedEntry)this.Element;
 
             // Keeps the first native background so it can be restored when the border is switched

@@ -32,6 +32,10 @@ namespace PRILALIN.Mobile.Platform.Droid.CustomRenderer
         {
             base.OnElementChanged(e);
 
+            // A detached or recycled renderer has no element left to apply the border to.
+            if (e.NewElement == null)
+                return;
+
             var view = (ExtendedPicker)this.Element;
 
             // The first native background is kept so turning HasBorder off can put it back.
