@@ -142,7 +142,8 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
                 if (Scanner != null)
                 {
                     Scanner.Scanning = true;
-                    Scanner.PauseScanner(false);
+                    // As on appearing: in manual mode, and while a scan is processed, it stays paused.
+                    Scanner.PauseScanner(_manualScan || IsBusy);
                 }
             });
         }
@@ -425,7 +426,7 @@ namespace LabelPrinter.UI.ViewModels.LabelReprinting
             foreach (var codePattern in _mobileSettings.CodePattern
                 .OrderBy(p => p.Prio))
             {
-                var regexText = codePattern.Regex.Trim();
+                var regexText = codePattern.Regex?.Trim();
                 if (string.IsNullOrWhiteSpace(regexText))
                     continue;
 

@@ -69,7 +69,7 @@ namespace LabelPrinter.UI.ViewModels.MainMenu
                         // Uses _mobileSettings as loaded by the latest OnAppearing; it is null
                         // until that load has finished.
                         await Navigation.PushAsync(new LabelStackPage(_mobileSettings));
-                    });
+                    }, this);
                     await ProxyCommand(command);
                 })
             });
@@ -85,7 +85,7 @@ namespace LabelPrinter.UI.ViewModels.MainMenu
                     var command = new BlockingCommand(async () =>
                     {
                         await Navigation.PushAsync(new WorkplacePage());
-                    });
+                    }, this);
                     await ProxyCommand(command);
                 })
             });
@@ -115,7 +115,7 @@ namespace LabelPrinter.UI.ViewModels.MainMenu
                                 return true;
                             }
                         ));
-                    });
+                    }, this);
                     await ProxyCommand(command);
                 })
             });
@@ -130,7 +130,7 @@ namespace LabelPrinter.UI.ViewModels.MainMenu
                     var command = new BlockingCommand(async () =>
                     {
                         await Navigation.PushAsync(new InfoContactPage());
-                    });
+                    }, this);
                     await ProxyCommand(command);
                 })
             });
@@ -146,7 +146,7 @@ namespace LabelPrinter.UI.ViewModels.MainMenu
                     var command = new BlockingCommand(async () =>
                     {
                         await Navigation.PushAsync(new SettingsPage());
-                    });
+                    }, this);
                     await ProxyCommand(command);
                 })
             });
@@ -304,12 +304,13 @@ namespace LabelPrinter.UI.ViewModels.MainMenu
             {
                 //Ignore
             }
-        });
+        }, this);
 
 
         /// <summary>
         /// CommandExecuting only guards re-entry while Execute runs synchronously; the async body
-        /// of a BlockingCommand may still be running after the flag is reset.
+        /// of a BlockingCommand may still be running after the flag is reset, so the tiles'
+        /// commands have this view model as owner and none starts while another one runs.
         /// </summary>
         public async Task ProxyCommand(ICommand command)
         {
