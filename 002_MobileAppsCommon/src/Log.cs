@@ -63,9 +63,9 @@ namespace MobileApps.Common
                 // messages through.
                 if (SharedMobileHelper.APP_LOGGING_LEVEL > SharedMobileHelper.AppLoggingLevel.Off)
                 {
-                    // Overwrites any key set on the request; new Guid throws if the application
-                    // key is null or malformed.
-                    logRequest.AuthenticationKey = new Guid(SharedMobileHelper.APPLICATION_KEY);
+                    // Overwrites any key set on the request; a key not set yet gives Guid.Empty, as in
+                    // the private overload, and new Guid throws if it is malformed.
+                    logRequest.AuthenticationKey = SharedMobileHelper.APPLICATION_KEY == null ? Guid.Empty : new Guid(SharedMobileHelper.APPLICATION_KEY);
                     logger.LogMessage(logRequest);
                 }
             }
@@ -78,8 +78,7 @@ namespace MobileApps.Common
             // Empty messages are dropped silently.
             if (string.IsNullOrEmpty(msg)) return;
 
-            // A null key becomes Guid.Empty here, but the public overload will still try to parse
-            // it.
+            // A null key becomes Guid.Empty here, as in the public overload.
             Guid authKey = SharedMobileHelper.APPLICATION_KEY == null ? Guid.Empty : new Guid(SharedMobileHelper.APPLICATION_KEY);
             LogRequest logRequest = new LogRequest(
                 authKey,

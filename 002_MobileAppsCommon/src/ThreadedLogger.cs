@@ -30,8 +30,13 @@ namespace MobileApps.Common
 		{
 			while (true)
 			{
-				// Marks the worker idle; Flush blocks until this is set.
-				waiting.Set();
+				// Marks the worker idle once nothing it can send is queued; Flush blocks until this
+				// is set.
+				lock (queue)
+				{
+					if (queue.Count == 0 || SharedMobileHelper.ACCESS_TOKEN == null)
+						waiting.Set();
+				}
 				var i = WaitHandle.WaitAny(new WaitHandle[] { hasNewItems, terminate });
 				if (i == 1) return;
 				hasNewItems.Reset();
@@ -52,7 +57,14 @@ namespace MobileApps.Common
 				}
 				foreach( var action in origQueue )
 				{
-					action.Invoke();
+					// A failed send loses only its own message; the worker goes on.
+					try
+					{
+						action.Invoke();
+					}
+					catch (Exception)
+					{
+					}
 				}
 			}
 		}
@@ -62,8 +74,10 @@ namespace MobileApps.Common
 			lock (queue)
 			{
 				// AsyncLogMessage is read when the action runs, so it must be assigned by then or
-				// the worker throws.
+				// the message is lost.
 				queue.Enqueue(() => AsyncLogMessage.Invoke(row));
+				// Flush now waits until the worker has taken this item.
+				waiting.Reset();
 			}
 			hasNewItems.Set();
 		}
@@ -84,6 +98,10 @@ namespace MobileApps.Common
 		{
 			// Signals the loop to stop after its current batch; items still queued are dropped.
 			terminate.Set();
+			loggingThread?.Wait();
+			hasNewItems.Dispose();
+			terminate.Dispose();
+			waiting.Dispose();
 			loggingThread = null;
 		}
 	}

@@ -74,8 +74,8 @@ namespace MobileApps.Common
                 // Takes the first open entry in list order, so an overnight entry from yesterday
                 // listed before today wins.
                 AppApiTradingHour firstHour = relevantHours.FirstOrDefault(p => p.IsClosed == false);
-                // Can be closed; only used after checking that some tomorrow entry is open.
-                AppApiTradingHour futureHour = relevantWeekHours.FirstOrDefault();
+                // The first open entry of tomorrow; only used after checking that there is one.
+                AppApiTradingHour futureHour = relevantWeekHours.FirstOrDefault(p => p.IsClosed == false);
                 bool showClosed = false;
 
                 if (firstHour != null)

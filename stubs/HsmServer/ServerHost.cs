@@ -50,11 +50,17 @@ namespace HsmServer
         {
             Data = JsonSerializer.Deserialize<ServerData>(File.ReadAllText(dataFile), Json);
             PrintLogFile = printLogFile;
-            using (var rsa = RSA.Create(2048))
-            {
-                var req = new CertificateRequest("CN=HSM stand-in", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                Certificate = req.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
-            }
+            // The signing certificate is kept beside the assembly, as a real server keeps its own: the app pins it.
+            var certificateFile = Path.Combine(AppContext.BaseDirectory, "hsm-signing.pfx");
+            if (File.Exists(certificateFile))
+                Certificate = X509CertificateLoader.LoadPkcs12FromFile(certificateFile, null);
+            else
+                using (var rsa = RSA.Create(2048))
+                {
+                    var req = new CertificateRequest("CN=HSM stand-in", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                    Certificate = req.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(10));
+                    File.WriteAllBytes(certificateFile, Certificate.Export(X509ContentType.Pfx));
+                }
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.WebHost.UseUrls(url);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);

@@ -1,5 +1,6 @@
 using System.Linq;
 using LabelPrinter.Host;
+using MobileApps.Common.Settings;
 using MobileApps.Common.UI.ViewModels.Provisioning;
 using MobileApps.Common.UI.Views.Provisioning;
 using MobileApps.Common.UIBase.WorkFlow;
@@ -49,6 +50,15 @@ namespace LabelPrinter.Tests
             Assert.IsType<ManualProvisioningPage>(HostPlatform.CurrentPage);
         }
     
+        [Fact]
+        public void AnEndpointStoredInTheSharedSettingsIsKeptWhenTheAppIsCreated()
+        {
+            using var session = new AppSession();
+            new SharedApplicationSettings { MobileWebserviceEndpoint = "http://127.0.0.2:53150/" };
+            session.CreateAppWithoutStart();
+            Assert.Equal("http://127.0.0.2:53150/", session.App.SharedAppSettings.MobileWebserviceEndpoint);
+        }
+
         [Fact]
         public void StoredProvisioningLeadsThroughSignInToTheMainMenu()
         {

@@ -190,6 +190,28 @@ namespace LabelPrinter.Tests
         }
 
         [Fact]
+        public async Task TheLoggerSendsWhatWasQueuedBeforeFlushReturnsAndGoesOnAfterAFailedSend()
+        {
+            await api.LoginNewMember();
+            var sent = new System.Collections.Generic.List<string>();
+            var sending = new ManualResetEventSlim();
+            var logger = new ThreadedLogger { AsyncLogMessage = r => { sending.Set(); Thread.Sleep(200); if (r.Message == "bad") throw new InvalidOperationException(); lock (sent) sent.Add(r.Message); } };
+            logger.LogMessage(new LogRequest(Guid.Empty, AppLoggingLevel.Warn, AppLogType.General, "bad", null));
+            Assert.True(sending.Wait(5000));
+            logger.LogMessage(new LogRequest(Guid.Empty, AppLoggingLevel.Warn, AppLogType.General, "good", null));
+
+            var flushed = Task.Run(logger.Flush);
+            Assert.Same(flushed, await Task.WhenAny(flushed, Task.Delay(5000)));
+            Assert.Equal(new[] { "good" }, sent);
+            logger.Dispose();
+
+            var key = APPLICATION_KEY;
+            APPLICATION_KEY = null;
+            try { Log.Warn("logged before the app has its key"); }
+            finally { APPLICATION_KEY = key; }
+        }
+
+        [Fact]
         public async Task ContainerServiceValidatesLoginsGivesLoginUrlsTopicsAndRemovesDataAccess()
         {
             var member = await api.LoginNewMember();

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using HsmServer;
 using LabelPrinter.Host;
@@ -48,6 +50,23 @@ namespace LabelPrinter.Tests
             Assert.True(SpinWait.SpinUntil(() => HostPlatform.CurrentPage == manual, 10000), $"saw {HostPlatform.CurrentPage?.GetType().Name}");
             var picker = Connect(session, manual, AppSession.Address);
             Assert.True(SpinWait.SpinUntil(() => picker.Items.Count > 0, 10000));
+        }
+
+        [Fact]
+        public void AStoredProvisioningAnsweredWithAnotherSigningKeyIsRefusedUntilTheUserProvisionsAgain()
+        {
+            using var session = new AppSession();
+            session.StoreProvisioning(branch: 20);
+            using (var rsa = RSA.Create(2048))
+                ConnectivitySettings.SigningKey = Convert.ToBase64String(new CertificateRequest("CN=other", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+                    .CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1)).Export(X509ContentType.Cert));
+            session.Start();
+            session.Answer("IDX10", session.App.Localize("RestartProvisioning"));
+            var page = session.WaitFor<QRProvisioningPage>();
+            session.AcceptLicenceAlerts();
+            session.Scan(Scanner(page), ProvisioningQr("SYS1"));
+            session.WaitFor<OperatorAuthenticationPage>();
+            Assert.Equal(Convert.ToBase64String(session.Server.Certificate.Export(X509ContentType.Cert)), ConnectivitySettings.SigningKey);
         }
 
         /// <summary>A new device: past the scanner's licence alerts to the manual entry page.</summary>

@@ -65,8 +65,8 @@ namespace MobileApps.Common.Services
             catch (Exception ex)
             {
                 Log.Error("Could not fetch data via GetData (" + url + ").", ex.ToString(), false);
-                // The error is logged here and then thrown again to the caller.
-                throw ex;
+                // The error is logged here and then thrown again to the caller, with its stack trace.
+                throw;
             }
 
             return default(T);
@@ -137,7 +137,7 @@ namespace MobileApps.Common.Services
                 {
                     Log.Error("Could not fetch data via GetData (" + url + ", " + ex?.Message + ").", ex.ToString(), false);
                 }
-                throw ex;
+                throw;
             }
 
             return default(T);

@@ -125,6 +125,15 @@ namespace MobileApps.Common.Settings
 
 
         /// <summary>
+        /// The provisioning server's signing certificate (base64), pinned at the first provisioning.
+        /// </summary>
+        public static string SigningKey
+        {
+            get { return Preferences.Get(nameof(SigningKey), null, SharedDevicePreferences); }
+            set { Preferences.Set(nameof(SigningKey), value, SharedDevicePreferences); }
+        }
+
+        /// <summary>
         /// Determines whether connectivity settings have been initialized.
         /// </summary>
         public static bool IsProvisioned()

@@ -20,9 +20,8 @@ namespace MobileApps.Common.Settings
             // what makes these settings shared between them.
             _appSettingsFileName = "Appsettings.selralin.MobileApps";
 
-            // Every construction writes this default, overwriting any endpoint another app or an
-            // earlier session stored in the shared file.
-            MobileWebserviceEndpoint = "http://localhost:4715";
+            // The default is written only while no app has stored an endpoint in the shared file.
+            MobileWebserviceEndpoint = MobileWebserviceEndpoint ?? "http://localhost:4715";
         }
 
         /// <summary>

@@ -258,10 +258,7 @@ namespace MobileApps.Common.UIBase
             var status = PermissionStatus.Unknown;
             if(await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Camera).ConfigureAwait(false))
             {
-              // This alert is shown directly on whichever thread continues after
-              // ConfigureAwait(false), not through the main-thread helper used by the storage
-              // request.
-              await Application.Current.MainPage.DisplayAlert(Localize("GrantPermissions"), Localize("AppNeedsCameraPermission"), Localize("Common.OK"));
+              await this.BeginInvokeOnMainThreadAsync(async () => await Application.Current.MainPage.DisplayAlert(Localize("GrantPermissions"), Localize("AppNeedsCameraPermission"), Localize("Common.OK")));
             }
 
             var results = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Camera }).ConfigureAwait(false);

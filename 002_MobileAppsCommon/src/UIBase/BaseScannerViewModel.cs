@@ -12,10 +12,13 @@ namespace MobileApps.Common.UIBase
 		// Remove scanner from page and pause scanner
 		public async Task RemoveScanner (Func<Task> thenAction = null)
 		{
-			// When no scanner is set, this returns at once and thenAction is never run, so the
-			// navigation wrappers below do nothing either.
+			// When no scanner is set, there is nothing to remove and thenAction runs at once.
 			if (Scanner == null)
+			{
+				if (thenAction != null)
+					await thenAction();
 				return;
+			}
 
 			await BeginInvokeOnMainThreadAsync(async () => {
 				(Page as BaseScannerPage).RemoveScanner();

@@ -22,11 +22,14 @@ namespace MobileApps.Common.WebAPI
 		private static string _tokenString = null;
 		private static SecurityToken _token = null;
 		private static Dictionary<string, string> _configuration = null;
+		private readonly string _trustedSigningKey;
 
 		public ProvisioningRepository() : base(new Uri(ConnectivitySettings.MobileDeviceManagementEndpoint), true)
 		{
 			if (string.IsNullOrWhiteSpace(ConnectivitySettings.MobileDeviceManagementEndpoint))
 				throw new ArgumentException("ProvisioningRepository muss mit Server-IP gerufen werden, wenn diese noch nicht bekannt ist!");
+			// Renewing the stored provisioning accepts only the signing key pinned when it was made.
+			_trustedSigningKey = ConnectivitySettings.SigningKey;
 		}
 
 		public ProvisioningRepository(string hsmIp) : base(new Uri(hsmIp), true)
@@ -115,21 +118,30 @@ namespace MobileApps.Common.WebAPI
 			{
 				var data = result.SuccessData;
 				var providedToken = data.Token;
-				var providedSigningKey = new X509SecurityKey(new X509Certificate2(Convert.FromBase64String(data.SigningKey)));
+				// A provisioning started at an address pins the key its server sends.
+				var signingKey = _trustedSigningKey ?? data.SigningKey;
+				var providedSigningKey = new X509SecurityKey(new X509Certificate2(Convert.FromBase64String(signingKey)));
 				var handler = new JwtSecurityTokenHandler();
 				if (handler.CanValidateToken)
 				{
 					SecurityToken validatedToken;
-					handler.ValidateToken(providedToken, new TokenValidationParameters()
+					try
 					{
-						ValidateIssuer = true,
-						ValidateAudience = true,
-						ValidateLifetime = true,
-						ValidateIssuerSigningKey = true,
-						ValidIssuer = "HSM",
-						ValidAudience = "HSM",
-						IssuerSigningKey = providedSigningKey
-					}, out validatedToken);
+						handler.ValidateToken(providedToken, new TokenValidationParameters()
+						{
+							ValidateIssuer = true,
+							ValidateAudience = true,
+							ValidateLifetime = true,
+							ValidateIssuerSigningKey = true,
+							ValidIssuer = "HSM",
+							ValidAudience = "HSM",
+							IssuerSigningKey = providedSigningKey
+						}, out validatedToken);
+					}
+					catch (SecurityTokenException e)
+					{
+						return new ProvisioningResult() {Success = false, ErrorMessage = e.Message};
+					}
 
 					_tokenString = providedToken;
 					_token = validatedToken;
@@ -137,6 +149,7 @@ namespace MobileApps.Common.WebAPI
 					ConnectivitySettings.SystemTID = systemTID;
 					ConnectivitySettings.SystemName = systemName;
 					ConnectivitySettings.MobileDeviceManagementEndpoint = _httpClient.BaseAddress.ToString();
+					ConnectivitySettings.SigningKey = signingKey;
 
 					string hsmGuid = data.HsmGuid.ToString(); //zzgl. bis jetzt ungenutzt!
 					string env = data.HsmEnvironment; //zzgl. bis jetzt ungenutzt!

@@ -70,7 +70,7 @@ namespace MobileApps.Common.Models.Request
 			get;
 			set;
 		}
-		[JsonProperty(PropertyName = "P")]
+		[JsonProperty(PropertyName = "PL")]
 		public string Platform {
 			get;
 			set;

@@ -96,7 +96,7 @@ namespace MobileApps.Common.UI.ViewModels.Branch
             }
 
             // always reset is busy while loading the branches
-            IsBusy = false;
+            await BeginInvokeOnMainThreadAsync(() => IsBusy = false);
         }
 
         public override async Task OnAppearing()

@@ -64,8 +64,9 @@ namespace MobileApps.Common.UI.ViewModels.InfoContact
 
                         await NavigateNext((UIBase.BaseContentPage)nextPage);
                     }
-                    catch(Exception)
+                    catch(Exception ex)
                     {
+                        await DisplayCustomAlert(Localize("Common.Error"), ex.Message, Localize("Common.OK"));
                     }
                     break;
             }

@@ -41,8 +41,7 @@ namespace MobileApps.Common.UI.ViewModels.InfoContact
                 Items.Add(new ThridPartyLicense("Plugin.Permissions", "https://raw.githubusercontent.com/jamesmontemagno/PermissionsPlugin/master/LICENSE"));
                 Items.Add(new ThridPartyLicense("Rg.Plugins.Popup", "https://github.com/rotorgames/Rg.Plugins.Popup/blob/master/LICENSE.md"));
                 Items.Add(new ThridPartyLicense("System.IdentityModel.Tokens.JwT", "https://github.com/AzureAD/azure-activedirectory-identitymodel-extensions-for-dotnet/blob/master/LICENSE.txt"));
-                // This entry points at the same licence URL as the line above.
-                Items.Add(new ThridPartyLicense("System.Numerics.Vectors", "https://github.com/AzureAD/azure-activedirectory-identitymodel-extensions-for-dotnet/blob/master/LICENSE.txt"));
+                Items.Add(new ThridPartyLicense("System.Numerics.Vectors", "https://github.com/dotnet/corefx/blob/master/LICENSE.TXT"));
                 Items.Add(new ThridPartyLicense("AndroidSupportComponents", "https://github.com/xamarin/AndroidSupportComponents/blob/master/LICENSE.md"));
                 Items.Add(new ThridPartyLicense("Xamarin.Essentials", "https://github.com/xamarin/Essentials/blob/master/LICENSE"));
                 Items.Add(new ThridPartyLicense("Xamarin.Forms", "https://raw.githubusercontent.com/xamarin/Xamarin.Forms/master/LICENSE"));
