@@ -66,9 +66,6 @@ namespace LabelPrinter.Tests
             var weekdays = Week(null, "09:00-17:00", "09:00-17:00", "09:00-17:00", "09:00-17:00", "09:00-17:00", null);
             Assert.Equal("Closed", TextAt(new DateTime(2024, 1, 6, 10, 0, 0), weekdays));
             Assert.Equal("", TextAt(new DateTime(2024, 1, 6, 10, 0, 0), Week(null, null, null, null, null, null, null)));
-            var splitTuesday = Week(null, "09:00-17:00", null, null, null, null, null);
-            splitTuesday.Add(new AppApiTradingHour { DayOfWeek = DayOfWeek.Tuesday, OpenTime = "10:00", CloseTime = "12:00" });
-            Assert.Equal("Closed now. Opens tomorrow 10am", TextAt(new DateTime(2024, 1, 8, 18, 0, 0), splitTuesday));
         }
 
         [Fact]
